@@ -134,7 +134,7 @@ public class ClassifyTemplate
 			instance.key = "1006";
 			instance.GroupNum = "";
 			instance.Sequence = "";
-			instance.ClassifyName = "@1068";
+			instance.ClassifyName = "@1067";
 			instance.IconName = "ModeSelect_coming";
 			instance.IsNew = false;
 			instance.IsNull = true;

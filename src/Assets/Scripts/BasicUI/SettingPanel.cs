@@ -1,8 +1,6 @@
 using UnityEngine;
-using UI2DSprite = UI2DSprite_My;
 using UnityEngine.UI;
 using DG.Tweening;
-using Soomla.Store;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.Events;
 

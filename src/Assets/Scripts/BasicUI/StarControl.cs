@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UI2DSprite = UI2DSprite_My;
 using UnityEngine.UI;
 using DG.Tweening;
 

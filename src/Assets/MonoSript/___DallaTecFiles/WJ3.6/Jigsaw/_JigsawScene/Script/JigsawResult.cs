@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using DG.Tweening;
-using SgLib;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;

@@ -1,0 +1,57 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 游戏主页: 开始按钮进入模式选择(MapClassPanel), 有星星面板(StarPanel)时显示星星数
+/// </summary>
+public class GameHome : EffectWidget
+{
+    private Button mBtn_Start;          //开始按钮
+    private StarPanel mStarPanel;       //星星数面板
+
+    protected override void SuperOnStart()
+    {
+        base.SuperOnStart();
+
+        InitUI();
+        InitEvent();
+    }
+
+    /// <summary>
+    /// 加载UI
+    /// </summary>
+    private void InitUI()
+    {
+        mBtn_Start = WJUtils.FindComponent<Button>(gameObject, "btn_start");
+
+        GameObject starPanel = WJUtils.FindGameObjectByName(gameObject, "StarPanel");
+        if (starPanel != null)
+        {
+            mStarPanel = starPanel.GetComponent<StarPanel>();
+            if (mStarPanel == null)
+            {
+                mStarPanel = starPanel.AddComponent<StarPanel>();
+            }
+        }
+    }
+
+    /// <summary>
+    /// 加载事件
+    /// </summary>
+    private void InitEvent()
+    {
+        mBtn_Start.onClick.AddListener(OnClickStart);
+    }
+
+    /// <summary>
+    /// 玩家点击开始按钮: 进入模式选择
+    /// </summary>
+    private void OnClickStart()
+    {
+        PanelManager.Create<MapClassPanel>("MapClassPanel", GameObject.Find("Canvas"), panel =>
+        {
+            panel.FromType = 1;
+        }, PanelManager.CloseType.MoveIn, 0.3f, Ease.InOutSine);
+    }
+}
