@@ -110,6 +110,12 @@ namespace UnityEngine
             }
         }
 
+        static bool IsUnityEvent(Type t)
+        {
+            for (; t != null; t = t.BaseType) if (t.Namespace == "UnityEngine.Events") return true;
+            return false;
+        }
+
         static object Remap(object v, Dictionary<object, object> map)
         {
             switch (v)
@@ -127,7 +133,7 @@ namespace UnityEngine
             }
             var type = v.GetType();
             if (type.IsValueType) return v;
-            if (type.Namespace == "UnityEngine.Events")
+            if (IsUnityEvent(type))
             {
                 try { return Activator.CreateInstance(type, true); } catch (MissingMethodException) { return v; }
             }

@@ -87,7 +87,13 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Player.AddLog("error: " + S(message));
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogException(Exception e) => Player.AddLog("error: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+        public static void LogException(Exception e)
+        {
+            // the stack up to the engine's reflective call (the game's frames)
+            var frames = (e.StackTrace ?? "").Split('\n').Select(l => l.TrimEnd('\r'))
+                .TakeWhile(l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_") && !l.StartsWith("--- End"));
+            Player.AddLog(string.Join("\n", new[] { "error: " + e.GetType().Name + ": " + e.Message }.Concat(frames)));
+        }
         public static void LogFormat(string format, params object[] args) => Log(string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(CultureInfo.InvariantCulture, format, args));

@@ -106,6 +106,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
+            if (!activeInHierarchy) return;   // messages are not sent to inactive objects
             bool found = false;
             foreach (var c in mComponents.ToArray())
             {

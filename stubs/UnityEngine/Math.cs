@@ -270,11 +270,10 @@ namespace UnityEngine
                 }
                 else
                 {
-                    float m01 = 2 * (q.x * q.y - q.w * q.z), m00 = 1 - 2 * (q.y * q.y + q.z * q.z);
-                    float m20 = 2 * (q.x * q.z - q.w * q.y);
+                    // gimbal lock: put the whole turn about y
+                    float m00 = 1 - 2 * (q.y * q.y + q.z * q.z), m20 = 2 * (q.x * q.z - q.w * q.y);
                     ey = Math.Atan2(-m20, m00);
                     ez = 0;
-                    _ = m01;
                 }
                 return new Vector3(Wrap360(ex * Mathf.Rad2Deg), Wrap360(ey * Mathf.Rad2Deg), Wrap360(ez * Mathf.Rad2Deg));
             }
