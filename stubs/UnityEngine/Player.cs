@@ -96,7 +96,7 @@ namespace UnityEngine
             var sb = new StringBuilder();
             void Walk(Transform t, int depth)
             {
-                if (!t.gameObject.mActiveSelf) return;
+                if (!t.gameObject.mActiveSelf || (t.gameObject.hideFlags & HideFlags.HideInHierarchy) != 0) return;
                 sb.Append(' ', depth * 2).Append(t.gameObject.name);
                 foreach (var c in t.gameObject.mComponents)
                 {
