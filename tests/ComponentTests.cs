@@ -321,9 +321,8 @@ namespace DrawIn.Tests
         public void GiftPanelAnimationSoundsThenDestroysIt()
         {
             GameObject gift = View("GiftPanel",
-                "GiftPanel : Animator(clips=\"gift:1 0.4=PlayGiftSound 1=AnimationEndDestroy\") UGUIAnimationEvent GiftPanel\n");
+                "GiftPanel : Animator(clips=\"gift:1 0.4=PlayGiftSound 1=AnimationEndDestroy\", entry=\"gift\") UGUIAnimationEvent GiftPanel\n");
             Player.Frame();
-            gift.GetComponent<Animator>().Play("gift");
             Player.Wait(0.5f);
             Assert.Single(Player.Log, "[Sound] play SFX:gift");
             Assert.Contains("GiftPanel", Game.Show());

@@ -10,6 +10,7 @@
 // deltaTime * speed) while the animator is enabled and its object active; a clip stops at its length
 // (an event at the length fires then). Play of an unknown clip only sets the state name (no events).
 // Parameters keep their values. A clone (Instantiate) starts idle with no parameters, as in Unity.
+// `entry="name"` is the default state: it starts playing on the first frame the animator runs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,6 +21,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         [SerializeField] string clips = "";
+        [SerializeField] string entry = "";
         public float speed { get; set; } = 1f;
 
         sealed class Clip { public string Name; public float Length; public List<(float Time, string Method, string Arg)> Events = new List<(float, string, string)>(); }
@@ -59,6 +61,8 @@ namespace UnityEngine
 
         static void Tick(float deltaTime)
         {
+            foreach (var a in Object.FindObjectsOfType<Animator>())
+                if (a.entry != "" && !sStates.ContainsKey(a) && a.enabled && a.gameObject.activeInHierarchy) a.Play(a.entry);
             foreach (var pair in new List<KeyValuePair<Animator, State>>(sStates))
             {
                 Animator a = pair.Key; State s = pair.Value;
