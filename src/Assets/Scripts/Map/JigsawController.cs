@@ -197,7 +197,6 @@ public class JigsawController : EffectWidget
             return;
         }
         isGameOver = true;
-        GameArchives.SetJigsawGarde(mJigaswTemplate.key, mAllGarde);
         PanelManager.Create<JigaswListPanel>("JigaswListPanel", GameObject.Find("Canvas"), (JigaswListPanel panel) =>
         {
             panel.NowKey = mJigaswTemplate.key;
