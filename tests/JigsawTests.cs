@@ -41,7 +41,7 @@ namespace DrawIn.Tests
             Assert.Equal(0, Count(screen, "dot_on"));
 
             Game.Run("tap " + Item + "1/Select");
-            Assert.Contains("PopupTipsPanel\n      Text text=\"Pass The Previous Level To Unlock\"", Game.Show());
+            Assert.Contains("PopupTipsPanel anim=NoState\n      Text text=\"Pass The Previous Level To Unlock\"", Game.Show());
             Assert.DoesNotContain("JigsawController", Game.Show());
 
             Game.Run("tap BackHome", "wait 1");

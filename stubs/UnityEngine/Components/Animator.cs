@@ -9,7 +9,7 @@
 // animator's GameObject, in time order. The player loop advances playing clips (Player.Ticked, by
 // deltaTime * speed) while the animator is enabled and its object active; a clip stops at its length
 // (an event at the length fires then). Play of an unknown clip only sets the state name (no events).
-// Parameters keep their values. A clone (Instantiate) starts idle with no parameters, as in Unity.
+// Parameters keep their values; Player.Show prints the state and the integers. A clone (Instantiate) starts idle with no parameters, as in Unity.
 // `entry="name"` is the default state: it starts playing on the first frame the animator runs.
 using System;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Animator : Behaviour
+    public class Animator : Behaviour, IDescribe
     {
         [SerializeField] string clips = "";
         [SerializeField] string entry = "";
@@ -58,6 +58,14 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) => GetState().Ints[name] = value;
         public int GetInteger(string name) => GetState().Ints.TryGetValue(name, out var v) ? v : 0;
+
+        // Player.Show: the state last played and the integer parameters, e.g. `anim=victory star=3`.
+        string IDescribe.Describe()
+        {
+            if (!sStates.TryGetValue(this, out var s)) return null;
+            return string.Join(" ", new[] { s.Name == null ? null : "anim=" + s.Name }
+                .Concat(s.Ints.Select(p => p.Key + "=" + p.Value)).Where(x => x != null));
+        }
 
         static void Tick(float deltaTime)
         {
