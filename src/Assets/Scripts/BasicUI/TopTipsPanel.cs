@@ -61,6 +61,7 @@ public class TopTipsPanel : MonoBehaviour {
                 mCanvasGroup.alpha = a;
             }, 1, 0.15f).SetEase(Ease.Linear);
 
+            Invoke("Hide", 2.0f);
             Common.PlaySoundEffect("Common:notice");
         }
     }
