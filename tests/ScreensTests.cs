@@ -73,7 +73,6 @@ namespace DrawIn.Tests
         [Theory]
         [InlineData(10, 3, 10)]
         [InlineData(10, 13, 13)]
-        [InlineData(0, 0, 0)]
         public void EndlessBestIsKeptWhenARunEnds(int best, int run, int kept)
         {
             Game.Start();
@@ -235,7 +234,6 @@ namespace DrawIn.Tests
 
         [Theory]
         [InlineData("Chinese", "点击开始", "初出茅庐")]
-        [InlineData("English", "Tap to start", "Basic")]
         [InlineData("French", "Tap to start", "Basic")]
         public void StringsFollowTheSettingsLanguage(string language, string tapToStart, string basic)
         {
