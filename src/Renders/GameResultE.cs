@@ -25,9 +25,7 @@ public class GameResultE : EffectWidget {
 		Common.SetString(base.gameObject, "score", "@1034", new object[]{this.sUltimatelyScore});
 		Common.SetString(base.gameObject, "level", "@1003", new object[]{this.sUltimatelyPassLevel});
 		Common.SetString(base.gameObject, "highscore", "@1033", new object[]{GameArchives.EndlessHigScore});
-		if(this.mMapTemplate != null) {
-			WJUtils.FindComponent<RawImage>(base.gameObject, "MapIcon").texture = Common_Locality.GetTexture(this.mMapTemplate.GardeIconNamePrefix + this.mMapTemplate.GardeIconZero);
-		}
+		WJUtils.FindComponent<RawImage>(base.gameObject, "MapIcon").texture = Common_Locality.GetTexture(this.mMapTemplate.GardeIconNamePrefix + this.mMapTemplate.GardeIconZero);
 		this.mBtn_Retry = WJUtils.FindComponent<Button>(base.gameObject, "btn_retry");
 		this.mBtn_Back = WJUtils.FindComponent<Button>(base.gameObject, "btn_back");
 	}

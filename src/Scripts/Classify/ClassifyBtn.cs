@@ -33,10 +33,6 @@ public class ClassifyBtn : MonoBehaviour
 
     private void InitShow()
     {
-        if (mClassifyTemplate == null)
-        {
-            return;
-        }
         name = mClassifyTemplate.key;
         Common.SetString(gameObject, "lb_name", mClassifyTemplate.ClassifyName);
         mIcon.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, mClassifyTemplate.IconName);
@@ -47,10 +43,6 @@ public class ClassifyBtn : MonoBehaviour
 
     private void OnClickClassify()
     {
-        if (mClassifyTemplate == null)
-        {
-            return;
-        }
         if (mClassifyTemplate.IsNull)
         {
             PopupTipsPanel.PopupTips(Common.GetString("@1029"));

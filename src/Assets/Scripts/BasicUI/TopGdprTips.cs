@@ -12,7 +12,7 @@ public class TopGdprTips : MonoBehaviour
     ED_Void mGdprMT;
     Button mBtnAccept;
 
-    public static TopGdprTips Create(ED_Void startGame, ED_Void gdprMT)
+    public static void Create(ED_Void startGame, ED_Void gdprMT)
     {
         if (PlayerPrefs.GetInt(PREFS_GDPR_ACCEPTED, 0) == 1)
         {
@@ -20,7 +20,7 @@ public class TopGdprTips : MonoBehaviour
             {
                 startGame();
             }
-            return null;
+            return;
         }
 
         GameObject go = Common.InstantiateDump("UI/Prefab/TopGdprTips", GameObject.Find("Canvas"));
@@ -28,7 +28,6 @@ public class TopGdprTips : MonoBehaviour
         TopGdprTips tips = go.AddComponent<TopGdprTips>();
         tips.mStartGame = startGame;
         tips.mGdprMT = gdprMT;
-        return tips;
     }
 
     void Awake()

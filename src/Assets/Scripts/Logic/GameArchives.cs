@@ -25,11 +25,7 @@ public static class GameArchives
 	/// <summary> 去广告内购的来源 (打点用) </summary>
 	public static int IAPNoAdsFrom;
 
-	/// <summary>
-	/// 开启拼图模式需要通过的经典关卡数.
-	/// 取 10: 经典关卡以 20 关为一组 (MapListPanel 的分组), 过了第一组的一半玩家已熟悉玩法, 再开拼图;
-	/// 经典关卡不足 10 关时取全部关卡数, 保证在经典关卡之内能够解锁.
-	/// </summary>
+	/// <summary> 开启拼图模式需要通过的经典关卡数 (不超过经典关卡数) </summary>
 	public static int UnLockEndlessLevelCount
 	{
 		get
@@ -142,8 +138,6 @@ public static class GameArchives
 	public static int GetNowLevelKey()
 	{
 		List<MapTemplate> lis = GetMapTemplates();
-		if (lis.Count == 0)
-			return 0;
 		MapTemplate now = lis.Find(temp => GetSavedGarde(temp.key) <= 0);
 		return Convert.ToInt32((now ?? lis[lis.Count - 1]).key);
 	}
@@ -229,8 +223,6 @@ public static class GameArchives
 	public static int GetJigsawNowLevelKey()
 	{
 		List<JigaswTemplate> lis = GetJigaswTemplates();
-		if (lis.Count == 0)
-			return 0;
 		JigaswTemplate now = lis.Find(temp => !IsJigsawComplete(temp));
 		return Convert.ToInt32((now ?? lis[lis.Count - 1]).key);
 	}
@@ -277,12 +269,7 @@ public static class GameArchives
 	public static MapTemplate GetMapEndlessTemp(int level)
 	{
 		List<MapTemplate> lis = GetMapTemplates();
-		if (lis.Count == 0)
-			return null;
-		int index = level % lis.Count;
-		if (index < 0)
-			index += lis.Count;
-		return lis[index];
+		return lis[level % lis.Count];
 	}
 
 	#endregion

@@ -4,28 +4,6 @@ using System.Collections.Generic;
 public class PanelTemplate
 {
     /// <summary>
-    /// 获取指定条件的配置集合	#非空检查
-    /// </summary>
-    /// <param name="keys"> 条件索引</param>
-    /// <returns>配置集合</returns>
-	public static List<PanelTemplate> Lis(params object[] keys)
-	{
-		Dic();
-		string key = string.Empty;
-        foreach (object obj in keys)
-        {
-            key += obj.ToString() + ":";
-        }
-		List<PanelTemplate> list = new List<PanelTemplate>();
-        foreach (var item in msData)
-        {
-			if ((item.Key.ToString() + ":").StartsWith(key))
-				list.Add(item.Value);
-        }
-		return list;
-	}
-
-    /// <summary>
     /// 获取数据字典	#非空检查
     /// </summary>
     /// <returns>数据字典</returns>

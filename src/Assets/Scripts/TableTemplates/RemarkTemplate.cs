@@ -64,27 +64,6 @@ public class RemarkTemplate
         msData.Add(template.key, template);
     }
 
-    /// <summary>
-    /// 获取指定条件的某个配置	#非空检查
-    /// </summary>
-    /// <param name="keys"> 条件索引</param>
-    /// <returns> 单例配置 </returns>
-	public static RemarkTemplate Tem(params object[] keys)
-	{
-        Dic();
-        System.Text.StringBuilder builder = new System.Text.StringBuilder(keys[0].ToString());
-        if (keys.Length > 1)
-        {
-            for (int i = 1; i < keys.Length; i++)
-            {
-                builder.Append(":").Append(keys[i].ToString());
-            }
-        }
-		RemarkTemplate template;
-		if (msData.TryGetValue(builder.ToString(), out template)) return template;
-	    return null;
-	}
-
      /// <summary> 数据集合	  #非空 #id:RemarkTemplate</summary>
     protected static Dictionary<string,RemarkTemplate> msData = new Dictionary<string, RemarkTemplate>();
     

@@ -3,12 +3,11 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 游戏主页: 开始按钮进入模式选择(MapClassPanel), 有星星面板(StarPanel)时显示星星数
+/// 游戏主页: 开始按钮进入模式选择(MapClassPanel)
 /// </summary>
 public class GameHome : EffectWidget
 {
     private Button mBtn_Start;          //开始按钮
-    private StarPanel mStarPanel;       //星星数面板
 
     protected override void SuperOnStart()
     {
@@ -24,16 +23,6 @@ public class GameHome : EffectWidget
     private void InitUI()
     {
         mBtn_Start = WJUtils.FindComponent<Button>(gameObject, "btn_start");
-
-        GameObject starPanel = WJUtils.FindGameObjectByName(gameObject, "StarPanel");
-        if (starPanel != null)
-        {
-            mStarPanel = starPanel.GetComponent<StarPanel>();
-            if (mStarPanel == null)
-            {
-                mStarPanel = starPanel.AddComponent<StarPanel>();
-            }
-        }
     }
 
     /// <summary>

@@ -16,9 +16,6 @@ public class ListScrollRect : MonoBehaviour
     /// <summary> 模型显示的数据发生变化（模型下标，数据下标） </summary>
     public event UpdateItemDelegate ED_UpdateItem;
 
-    public int ColumnCount = 0;                 //列数（0：按 Content 宽度能放下的个数）
-    public Vector2 Spacing = Vector2.zero;      //item 间距
-
     private RectTransform mContent;
     private int mDataCount;                     //数据数量
     private int mGroupItemCount;                //每组数量（0：不分组）
@@ -54,11 +51,10 @@ public class ListScrollRect : MonoBehaviour
         AddModel(instantiateItem, 0);
         RectTransform first = mLis_Model[0] as RectTransform;
         mItemSize = first != null ? first.sizeDelta : Vector2.zero;
-        mRowHeight = Mathf.Max(mItemSize.y + Spacing.y, 1);
+        mRowHeight = Mathf.Max(mItemSize.y, 1);
 
-        float contentWidth = mContent != null ? mContent.sizeDelta.x : 0;
-        mColumn = ColumnCount > 0 ? ColumnCount
-            : Mathf.Max(1, Mathf.FloorToInt((contentWidth + Spacing.x) / Mathf.Max(mItemSize.x + Spacing.x, 1)));
+        //列数：Content 宽度能放下的个数
+        mColumn = Mathf.Max(1, Mathf.FloorToInt(mContent.sizeDelta.x / Mathf.Max(mItemSize.x, 1)));
 
         //组标题
         if (mGroupItemCount > 0)
@@ -149,17 +145,17 @@ public class ListScrollRect : MonoBehaviour
                 RectTransform group = mLis_Group[d / mGroupItemCount] as RectTransform;
                 float groupHeight = group != null ? group.sizeDelta.y : 0;
                 SetPosition(mLis_Group[d / mGroupItemCount], new Vector2(0, -(cursor + groupHeight / 2)));
-                cursor += groupHeight + Spacing.y;
+                cursor += groupHeight;
                 rowStart = cursor;
             }
             int row = indexInGroup / mColumn;
             int col = indexInGroup % mColumn;
             rowCount = row + 1;
-            float x = (col - (mColumn - 1) / 2f) * (mItemSize.x + Spacing.x);
+            float x = (col - (mColumn - 1) / 2f) * mItemSize.x;
             float y = -(rowStart + row * mRowHeight + mItemSize.y / 2);
             mLis_DataPos.Add(new Vector2(x, y));
         }
-        return rowStart + rowCount * mRowHeight - Spacing.y;
+        return rowStart + rowCount * mRowHeight;
     }
 
     private void Bind(bool force)
@@ -221,10 +217,7 @@ public class ListScrollRect : MonoBehaviour
 
     private void SetContentHeight(float height)
     {
-        if (mContent != null)
-        {
-            mContent.sizeDelta = new Vector2(mContent.sizeDelta.x, height);
-        }
+        mContent.sizeDelta = new Vector2(mContent.sizeDelta.x, height);
     }
 
     private static void SetPosition(Transform tran, Vector2 pos)

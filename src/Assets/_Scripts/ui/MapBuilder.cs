@@ -39,8 +39,6 @@ public class MapBuilder : EffectWidget
 
     private GuidePanel mGuidePanel;
 
-    private Image mSp_bg_01;         //结算背景
-
     private RectTransform sp_remark01;   //激励语句背景
     private RectTransform sp_remark02;
 
@@ -52,10 +50,8 @@ public class MapBuilder : EffectWidget
     private RectTransform mTherrStar;
 
     private RectTransform mEffectParent;
-    private RectTransform mGameingPanel;
     private RectTransform mDrawParent;
     private RectTransform mDrawLine;
-    private RectTransform mResultPoint;
 
     private RectTransform mSignPoint;
     private RectTransform mSignParent;
@@ -103,7 +99,6 @@ public class MapBuilder : EffectWidget
         public float InitAngle;                 //初始化旋转角度
         public float Length;                    //距离
         public float StartLength;               //起点线长位置
-        public float EndLength;                 //终点线长位置
 
         private List<Graphic> NeedHideImage = new List<Graphic>();          //背景上创建线的图片
         private List<Graphic> NeedHideDrawLine = new List<Graphic>();       //画线之后可以隐藏的线条
@@ -167,11 +162,6 @@ public class MapBuilder : EffectWidget
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.L))
-        {
-            PopupVictoryResult();
-        }
-
         if (IsInputDown)
         {
             for (int i = 0; i < mLis_LineData.Count; i++)
@@ -276,7 +266,6 @@ public class MapBuilder : EffectWidget
 
     void InitUI()
     {
-        mGameingPanel = gameObject.FindComponent<RectTransform>("GameingPanel");      //游戏状态UI面板
         mHintLine = gameObject.FindComponent<RectTransform>("HintLine");      //提示线
 
         mHintLine_Common = gameObject.FindComponent<RectTransform>("common");
@@ -289,12 +278,9 @@ public class MapBuilder : EffectWidget
 
         mDrawParent = gameObject.FindComponent<RectTransform>("DrawParent");      //画线的Prefab的父节点
         mDrawLine = gameObject.FindComponent<RectTransform>("DrawLine");      //游戏中可操作划线UI
-        mResultPoint = gameObject.FindComponent<RectTransform>("ResultPoint");      //游戏结算中操作的画线UI
 
         mMapIcon = gameObject.FindComponent<RawImage>("MapIcon");    //地图icon
         mBtn_Setting = gameObject.FindComponent<Button>("btn_setting");
-
-        mSp_bg_01 = gameObject.FindComponent<Image>("sp_1");         //结算背景
 
         sp_remark01 = gameObject.FindComponent<RectTransform>("sp_remark01");   //激励语句背景
         sp_remark02 = gameObject.FindComponent<RectTransform>("sp_remark02");
@@ -326,8 +312,6 @@ public class MapBuilder : EffectWidget
 
     void InitMapTemplate()
     {
-        if (mMapTemplate == null)
-            return;
         //读取路径配置
         TextAsset textasset = Resources.Load("MapConfig/" + mMapTemplate.MapConfigName, typeof(TextAsset)) as TextAsset;
         if (textasset == null)
@@ -367,7 +351,6 @@ public class MapBuilder : EffectWidget
         for (int i = 0; i < mLis_LineData.Count; i++)
         {
             int StarSignIndex = i - 1 < 0 ? mLis_LineData.Count - 1 : i - 1;
-            int EndSignIndex = i + 1 >= mLis_LineData.Count ? 0 : i + 1;
 
             float StarAngle = 0;
             float InitAngle = 0;
@@ -388,16 +371,11 @@ public class MapBuilder : EffectWidget
 
             mLis_LineData[i].StartLength = AllLenght;
             AllLenght += mLis_LineData[i].Length;
-
-            mLis_LineData[i].EndLength = EndSignIndex == 0 ? AllLenght + 5 : AllLenght;    //最后拐弯点多5
         }
 
-        if (mMapTemplate != null)
-        {
-            Grade_One = AllLenght * mMapTemplate.LineOne;
-            Grade_Two = AllLenght * mMapTemplate.LineTwo;
-            Grade_Three = AllLenght * mMapTemplate.LineThree;
-        }
+        Grade_One = AllLenght * mMapTemplate.LineOne;
+        Grade_Two = AllLenght * mMapTemplate.LineTwo;
+        Grade_Three = AllLenght * mMapTemplate.LineThree;
 
         //绘制游戏中提示线
         float nowCurrentLenght = 0;

@@ -1,5 +1,3 @@
-using System;
-using System.Globalization;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -156,8 +154,7 @@ public static class Common
 
 	static bool IsOwned(string storeKey)
 	{
-		StoreTemplate temp = StoreTemplate.Tem(storeKey);
-		return temp != null && !string.IsNullOrEmpty(temp.IapId) && Services.Billing.IsOwned(temp.IapId);
+		return Services.Billing.IsOwned(StoreTemplate.Tem(storeKey).IapId);
 	}
 
 	#endregion
@@ -175,7 +172,7 @@ public static class Common
 		foreach (StoreTemplate temp in StoreTemplate.Lis())
 		{
 			if (temp.IapId == iapId)
-				return Convert.ToString(temp.productPrice, CultureInfo.InvariantCulture);
+				return temp.productPrice;
 		}
 		return string.Empty;
 	}
@@ -196,25 +193,11 @@ public static class Common
 	}
 
 	/// <summary>
-	/// 价格的货币代码, 由价格中的货币符号得出 ("$" 为 "USD"); 认不出时为空
+	/// 价格的货币代码: 价格都以 "$" 标出 (StoreTemplate), 为 "USD"; 认不出时为空
 	/// </summary>
 	public static string GetProductCurrencyCodeByIapId(string iapId)
 	{
-		string price = GetProductPriceByIapId(iapId);
-		if (price.Contains("$"))
-			return "USD";
-		if (price.Contains("€"))
-			return "EUR";
-		if (price.Contains("£"))
-			return "GBP";
-		if (price.Contains("¥") || price.Contains("￥"))
-			return "CNY";
-		foreach (string code in new string[] { "USD", "EUR", "GBP", "CNY", "JPY" })
-		{
-			if (price.Contains(code))
-				return code;
-		}
-		return string.Empty;
+		return GetProductPriceByIapId(iapId).Contains("$") ? "USD" : string.Empty;
 	}
 
 	#endregion

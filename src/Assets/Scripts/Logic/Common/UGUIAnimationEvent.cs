@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 动画事件转发：调用 SetCallBackEvent 按事件名登记的回调。动画片段的事件两种写法都可以：
-///   1.5=PopupVictoryResult                    （按名字 SendMessage 到下面同名的方法；新的事件名需在下面加一个同名方法）
-///   1.5=OnAnimationEvent(PopupVictoryResult)  （带字符串参数，任何事件名都行）
+/// 动画事件转发：动画事件按名字 SendMessage 到下面同名的方法，调用 SetCallBackEvent 按该名登记的回调
 /// </summary>
 public class UGUIAnimationEvent : MonoBehaviour
 {
@@ -16,18 +14,6 @@ public class UGUIAnimationEvent : MonoBehaviour
     public void SetCallBackEvent(string eventName, ED_Void callback)
     {
         mDic_CallBack[eventName] = callback;
-    }
-
-    /// <summary>
-    /// 带参数的动画事件：参数为事件名
-    /// </summary>
-    public void OnAnimationEvent(string eventName)
-    {
-        ED_Void callback;
-        if (mDic_CallBack.TryGetValue(eventName, out callback) && callback != null)
-        {
-            callback();
-        }
     }
 
     /// <summary>

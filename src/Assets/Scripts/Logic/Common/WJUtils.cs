@@ -23,30 +23,12 @@ public static class WJUtils
 	#region 查找
 
 	/// <summary>
-	/// 在 go 自身及其所有子孙节点(包括未激活的)中深度优先查找名为 name 且挂有 T 的节点, 返回该组件; 没有则返回 null
+	/// 名为 name 的子孙节点 (FindGameObjectByName) 上的 T; 没有则返回 null
 	/// </summary>
 	public static T FindComponent<T>(this GameObject go, string name) where T : Component
 	{
-		if (go == null)
-			return null;
-		return FindComponentIn<T>(go.transform, name);
-	}
-
-	static T FindComponentIn<T>(Transform tran, string name) where T : Component
-	{
-		if (tran.name == name)
-		{
-			T component = tran.GetComponent<T>();
-			if (component != null)
-				return component;
-		}
-		for (int i = 0; i < tran.childCount; i++)
-		{
-			T component = FindComponentIn<T>(tran.GetChild(i), name);
-			if (component != null)
-				return component;
-		}
-		return null;
+		GameObject found = FindGameObjectByName(go, name);
+		return found == null ? null : found.GetComponent<T>();
 	}
 
 	/// <summary>
