@@ -13,7 +13,7 @@ namespace DG.Tweening
     public delegate void TweenCallback();
 
     // OutQuad is DOTween's default ease for tweens that set none.
-    public enum Ease { Unset, Linear, OutQuad, InOutSine, InOutCubic, InBack, OutBack }
+    public enum Ease { Linear, OutQuad, InOutSine, InOutCubic, InBack, OutBack }
 
     public enum RotateMode { Fast }
 
@@ -61,7 +61,7 @@ namespace DG.Tweening
                 case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - MathF.Pow(-2f * t + 2f, 3f) / 2f;
                 case Ease.InBack: return c3 * t * t * t - c1 * t * t;
                 case Ease.OutBack: return 1f + c3 * MathF.Pow(t - 1f, 3f) + c1 * MathF.Pow(t - 1f, 2f);
-                default: return 1f - (1f - t) * (1f - t); // OutQuad (also Unset)
+                default: return 1f - (1f - t) * (1f - t); // OutQuad
             }
         }
     }

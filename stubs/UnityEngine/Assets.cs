@@ -38,17 +38,12 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2 }
+    public enum TextureFormat { RGBA32 = 4 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
     }
 
     public class Texture2D : Texture
@@ -60,16 +55,6 @@ namespace UnityEngine
             this.width = width; this.height = height; this.format = format;
         }
         internal static Texture2D Placeholder(string name) => new Texture2D(2, 2) { name = name };
-
-        public void ReadPixels(Rect source, int destX, int destY) { }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public Color GetPixel(int x, int y) => Color.clear;
-        public void SetPixel(int x, int y, Color color) { }
-        public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-        public void Resize(int w, int h) { width = w; height = h; }
 
         // A real PNG of a blank (transparent) RGBA image of this size.
         public byte[] EncodeToPNG()
@@ -116,56 +101,30 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public Vector4 border => Vector4.zero;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
         internal static Sprite Placeholder(string name)
         {
             var t = Texture2D.Placeholder(name);
-            return new Sprite { texture = t, rect = new Rect(0, 0, t.width, t.height), pivot = new Vector2(0.5f, 0.5f), name = name };
+            return new Sprite { texture = t, rect = new Rect(0, 0, t.width, t.height), name = name };
         }
     }
 
     public class Shader : Object
     {
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public class Material : Object
     {
         readonly System.Collections.Generic.Dictionary<string, object> mProps = new System.Collections.Generic.Dictionary<string, object>();
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source)
-        {
-            shader = source.shader; name = source.name;
-            foreach (var kv in source.mProps) mProps[kv.Key] = kv.Value;
-        }
-        public Shader shader { get; set; }
+        public Material(Shader shader) { }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
-        public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
-        public int renderQueue { get; set; } = 2000;
         T Get<T>(string k, T d) => mProps.TryGetValue(k, out var v) && v is T t ? t : d;
         public void SetColor(string n, Color c) => mProps[n] = c;
         public Color GetColor(string n) => Get(n, Color.white);
-        public void SetFloat(string n, float f) => mProps[n] = f;
-        public float GetFloat(string n) => Get(n, 0f);
-        public void SetInt(string n, int i) => mProps[n] = i;
-        public int GetInt(string n) => Get(n, 0);
-        public void SetVector(string n, Vector4 v) => mProps[n] = v;
-        public Vector4 GetVector(string n) => Get(n, Vector4.zero);
-        public void SetTexture(string n, Texture t) => mProps[n] = t;
-        public Texture GetTexture(string n) => Get<Texture>(n, null);
         public void SetTextureOffset(string n, Vector2 o) => mProps[n + "_ST_offset"] = o;
         public Vector2 GetTextureOffset(string n) => Get(n + "_ST_offset", Vector2.zero);
-        public void SetTextureScale(string n, Vector2 s) => mProps[n + "_ST_scale"] = s;
-        public Vector2 GetTextureScale(string n) => Get(n + "_ST_scale", Vector2.one);
-        public bool HasProperty(string n) => true;
     }
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> sFields = new Dictionary<Type, FieldInfo[]>();
         static readonly HashSet<string> sSkip = new HashSet<string> { "mParent", "mChildren", "mAwoken", "mStarted", "mOnEnabled" };
 
-        internal static Transform TransformOf(Object o) => o is GameObject g ? g.transform : o is Component c ? c.transform : null;
-
         internal static Object Clone(Object original, Transform parent, bool worldPositionStays, bool hasParent)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");

@@ -16,10 +16,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool asset)
         {
             this.name = name;
@@ -32,7 +28,6 @@ namespace UnityEngine
         }
 
         public Transform transform => mTransform;
-        internal RectTransform rect => (RectTransform)mTransform;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
@@ -47,7 +42,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -55,7 +49,6 @@ namespace UnityEngine
             mActiveSelf = value;
             World.PropagateActive(this);
         }
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
@@ -70,14 +63,6 @@ namespace UnityEngine
             if (!mIsAsset) World.OnComponentAdded(c);
             return c;
         }
-        internal Component AddComponentNoAwake(Type type)
-        {
-            if (type == typeof(Transform) || type == typeof(RectTransform)) return mTransform;
-            var c = (Component)Activator.CreateInstance(type, true);
-            c.mGameObject = this;
-            mComponents.Add(c);
-            return c;
-        }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type)
@@ -85,24 +70,8 @@ namespace UnityEngine
             foreach (var c in mComponents) if (!IsNull(c) && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in mComponents) if (!IsNull(c) && c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => mComponents.Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) => mTransform.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => mTransform.GetComponentInChildren(type, includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => mTransform.GetComponentsInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => mTransform.GetComponentsInChildren(type, includeInactive);
-        public T GetComponentInParent<T>() => mTransform.GetComponentInParent<T>();
-        public Component GetComponentInParent(Type type) => mTransform.GetComponentInParent(type);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => mTransform.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -115,14 +84,6 @@ namespace UnityEngine
             }
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (var t = mTransform; t != null; t = t.mParent) t.mGameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var t in mTransform.SelfAndDescendants(false)) t.mGameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
         }
 
         // "A/B/C": a path from a root object; a plain name: any active object with that name.
@@ -148,9 +109,5 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            World.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 }

@@ -43,31 +43,13 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             World.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) => World.DestroyNow(obj);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => World.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) { World.DontDestroy.Add(target); }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, true);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays, true);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var c = (T)Cloner.Clone(original, null, false, false);
-            var t = Cloner.TransformOf(c);
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return c;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            var c = (T)Cloner.Clone(original, parent, false, true);
-            var t = Cloner.TransformOf(c);
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return c;
-        }
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, false);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, true);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Cloner.Clone(original, parent, worldPositionStays, true);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate<Object>(original, position, rotation);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();

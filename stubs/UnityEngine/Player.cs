@@ -1,5 +1,5 @@
 // Plain stand-in for the Unity engine: the host side that the Unity player would be. Steps frames,
-// sets keys / touches / mouse, finds objects by path, prints the active scene as text, collects the log.
+// sets keys / touches, finds objects by path, prints the active scene as text, collects the log.
 // (Tap / Press / Release are in EventSystems/PlayerTap.cs.)
 using System;
 using System.Collections.Generic;
@@ -64,11 +64,6 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { KeyDown(key); Frame(); KeyUp(key); Frame(); }
 
         public static void SetTouches(params Touch[] touches) => Input.sTouches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
-        // Mouse buttons are KeyDown / KeyUp(KeyCode.Mouse0..).
-        public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
-        public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
-        public static string StreamingAssetsPath { get => Application.streamingAssetsPath; set => Application.sStreaming = value; }
-        public static NetworkReachability InternetReachability { get => Application.internetReachability; set => Application.internetReachability = value; }
 
         // The active GameObject whose path ends with `path`; the last in depth-first order when several match.
         public static GameObject Find(string path)

@@ -31,7 +31,7 @@
 //   RectTransform also takes `size` (= sizeDelta) and `pos` (= anchoredPosition).
 //   Values: numbers; true / false; null; enum names; "strings" (with \" \\ \n escapes);
 //   [x,y] / [x,y,z] / [x,y,z,w] for Vector2/3/4, Quaternion (Euler angles), Rect (x,y,w,h), and for
-//   arrays / List<T> (elements in the same forms); colours #RRGGBB or #RRGGBBAA (Color, Color32).
+//   arrays / List<T> (elements in the same forms); colours #RRGGBB or #RRGGBBAA (Color).
 //   A string given to a Sprite / Texture member: a blank placeholder carrying that name.
 //   A string given to a GameObject / Component member: the view's object at that path below the root
 //   ("" = the root), the component of that type on it.
@@ -52,8 +52,6 @@ namespace UnityEngine
         internal static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
         static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>();
         internal static void ClearCache() => sCache.Clear();
-
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type type)
         {
@@ -71,14 +69,6 @@ namespace UnityEngine
             if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
             return type.IsInstanceOfType(asset) ? asset : null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Select(f => Path.GetFileNameWithoutExtension(f)).Distinct()
-                .Select(n => Load<T>(path.TrimEnd('/') + "/" + n)).Where(x => x != null).ToArray();
-        }
-        public static void UnloadAsset(Object asset) { }
 
         static string FindFile(string path, Type type)
         {
@@ -397,7 +387,7 @@ namespace UnityEngine
                     return Enum.Parse(type, string.Join(",", raw.Split('|').Select(s => s.Trim())));
                 }
                 if (type.IsPrimitive || type == typeof(decimal)) return System.Convert.ChangeType(double.Parse(raw, NumberStyles.Float, CultureInfo.InvariantCulture), type, CultureInfo.InvariantCulture);
-                if (type == typeof(Color) || type == typeof(Color32))
+                if (type == typeof(Color))
                 {
                     Color c;
                     if (raw.StartsWith("#"))
@@ -405,14 +395,13 @@ namespace UnityEngine
                         string h = raw.Substring(1);
                         if (h.Length != 6 && h.Length != 8) throw new ViewError("colour must be #RRGGBB or #RRGGBBAA: " + raw);
                         byte B(int i) => byte.Parse(h.Substring(i, 2), NumberStyles.HexNumber);
-                        c = new Color32(B(0), B(2), B(4), h.Length == 8 ? B(6) : (byte)255);
+                        c = new Color(B(0) / 255f, B(2) / 255f, B(4) / 255f, h.Length == 8 ? B(6) / 255f : 1f);
                     }
                     else { var f = Numbers(raw); c = new Color(f[0], f[1], f[2], f.Length > 3 ? f[3] : 1); }
-                    return type == typeof(Color32) ? (object)(Color32)c : c;
+                    return c;
                 }
                 if (type == typeof(Vector2)) { var f = Numbers(raw); return new Vector2(f[0], f[1]); }
                 if (type == typeof(Vector3)) { var f = Numbers(raw); return new Vector3(f[0], f[1], f.Length > 2 ? f[2] : 0); }
-                if (type == typeof(Vector4)) { var f = Numbers(raw); return new Vector4(f[0], f[1], f.Length > 2 ? f[2] : 0, f.Length > 3 ? f[3] : 0); }
                 if (type == typeof(Quaternion)) { var f = Numbers(raw); return Quaternion.Euler(f[0], f[1], f.Length > 2 ? f[2] : 0); }
                 if (type == typeof(Rect)) { var f = Numbers(raw); return new Rect(f[0], f[1], f[2], f[3]); }
                 if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))

@@ -34,14 +34,6 @@ namespace UnityEngine
             return m;
         }
 
-        internal static object Call(object target, string name, object arg = null)
-        {
-            var m = arg == null ? Find(target.GetType(), name, -1) : Find(target.GetType(), name, 1) ?? Find(target.GetType(), name, 0);
-            if (m == null) return null;
-            var ps = m.GetParameters();
-            return Invoke(m, target, ps.Length == 0 ? null : new[] { arg ?? Default(ps[0].ParameterType) });
-        }
-
         internal static bool Send(object target, string name, object arg)
         {
             var m = arg == null ? Find(target.GetType(), name, -1) : Find(target.GetType(), name, 1) ?? Find(target.GetType(), name, 0);
@@ -241,7 +233,6 @@ namespace UnityEngine
         static bool Ready(Coroutine co)
         {
             if (co.WaitAfterFrame >= 0 && Time.frameCount <= co.WaitAfterFrame) return false;
-            if (co.WaitUntilTime > 0 && Time.time + 1e-4f < co.WaitUntilTime) return false;
             if (co.WaitFor != null && !co.WaitFor.Done) return false;
             return true;
         }
@@ -259,7 +250,7 @@ namespace UnityEngine
         // Runs the coroutine until it waits or ends.
         static void Step(Coroutine co)
         {
-            co.WaitAfterFrame = -1; co.WaitUntilTime = 0; co.WaitFor = null;
+            co.WaitAfterFrame = -1; co.WaitFor = null;
             while (!co.Done && co.Stack.Count > 0)
             {
                 var top = co.Stack.Peek();
@@ -272,13 +263,7 @@ namespace UnityEngine
                 switch (y)
                 {
                     case null:
-                    case WaitForEndOfFrame _:
-                    case WaitForFixedUpdate _:
                         co.WaitAfterFrame = Time.frameCount; return;
-                    case WaitForSeconds w:
-                        co.WaitUntilTime = Time.time + w.Seconds; co.WaitAfterFrame = Time.frameCount; return;
-                    case WaitForSecondsRealtime w:
-                        co.WaitUntilTime = Time.time + w.Seconds; co.WaitAfterFrame = Time.frameCount; return;
                     case Coroutine other:
                         if (other.Done) continue;
                         co.WaitFor = other; return;

@@ -38,9 +38,6 @@ namespace UnityEngine
             }
             return new AssetBundle { mDir = dir, name = Path.GetFileName(path) };
         }
-
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-        public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
         public Object LoadAsset(string name, Type type)
         {
             if (mDir == null || string.IsNullOrEmpty(name)) return null;

@@ -6,7 +6,6 @@ namespace UnityEngine
         bool mPlaying;
         public bool isPlaying => mPlaying;
         public void Play() => mPlaying = true;
-        public void Stop() => mPlaying = false;
         public void Clear() { }
     }
 }

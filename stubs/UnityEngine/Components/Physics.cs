@@ -7,43 +7,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public struct Bounds
-    {
-        public Vector3 center, extents;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
-        public bool Contains(Vector3 p) =>
-            p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-    }
-
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
-
-        // World axis-aligned bounds of the oriented box.
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 e = size * 0.5f, lo = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), hi = -lo;
-                for (int i = 0; i < 8; i++)
-                {
-                    var c = transform.TransformPoint(center + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z));
-                    lo = Vector3.Min(lo, c); hi = Vector3.Max(hi, c);
-                }
-                return new Bounds((lo + hi) * 0.5f, hi - lo);
-            }
-        }
 
         // Ray (unit direction) against the box; distance along the ray to the entry point.
         internal bool Intersect(Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
@@ -90,7 +62,6 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { mOrigin = origin; mDirection = direction.normalized; }
         public Vector3 origin { get => mOrigin; set => mOrigin = value; }
         public Vector3 direction { get => mDirection; set => mDirection = value.normalized; }
-        public Vector3 GetPoint(float distance) => mOrigin + mDirection * distance;
     }
 
     public struct RaycastHit
@@ -104,30 +75,15 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        static readonly string[] sNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         int mMask;
         public int value { get => mMask; set => mMask = value; }
-        public static implicit operator int(LayerMask mask) => mask.mMask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { mMask = intVal };
-        public static string LayerToName(int layer) => layer >= 0 && layer < sNames.Length ? sNames[layer] : "";
-        public static int NameToLayer(string layerName)
-        {
-            for (int i = 0; i < sNames.Length; i++) if (sNames[i].Length > 0 && sNames[i] == layerName) return i;
-            return -1;
-        }
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
@@ -143,8 +99,6 @@ namespace UnityEngine
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine.EventSystems
     public abstract class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() => isActiveAndEnabled;
-        public bool IsDestroyed() => this == null;
     }
 
     public interface IEventSystemHandler { }
@@ -28,15 +27,10 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
         public InputButton button { get; set; }
-        public int clickCount { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public class EventSystem : UIBehaviour
@@ -48,26 +42,6 @@ namespace UnityEngine.EventSystems
                 var all = FindObjectsOfType<EventSystem>();
                 return all.Length > 0 ? all[0] : null;
             }
-        }
-
-        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            Vector2 pos;
-            if (Input.touchCount > 0)
-            {
-                pos = Input.GetTouch(0).position;
-                for (int i = 0; i < Input.touchCount; i++)
-                    if (Input.GetTouch(i).fingerId == pointerId) pos = Input.GetTouch(i).position;
-            }
-            else pos = Input.mousePosition;
-            foreach (var g in FindObjectsOfType<Graphic>())
-            {
-                if (!g.raycastTarget || g.GetComponentInParent<Canvas>() == null) continue;
-                if (UIScreen.BlockedBy(g.gameObject, false) != null) continue;
-                if (UIScreen.ScreenRect(g.transform).Contains(pos)) return true;
-            }
-            return false;
         }
     }
 }

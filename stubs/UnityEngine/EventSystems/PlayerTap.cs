@@ -68,8 +68,7 @@ namespace UnityEngine
             var pos = UIScreen.ScreenPosition(go.transform);
             return new PointerEventData(EventSystem.current)
             {
-                position = pos, pressPosition = pos, delta = Vector2.zero, button = PointerEventData.InputButton.Left,
-                pointerId = -1, pointerPress = go,
+                position = pos, button = PointerEventData.InputButton.Left,
             };
         }
 
@@ -88,7 +87,6 @@ namespace UnityEngine
         {
             if (go == null || !go.activeInHierarchy) return;
             bool uGUI = Handlers<IPointerDownHandler>(go).Length + Handlers<IPointerUpHandler>(go).Length + Handlers<IPointerClickHandler>(go).Length > 0;
-            data.clickCount = 1;
             SendPointer<IPointerClickHandler>(go, h => h.OnPointerClick(data));
             var hook = NGUIHook();
             bool ngui = go != null && hook != null && hook(go);

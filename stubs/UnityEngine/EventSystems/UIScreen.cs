@@ -31,16 +31,6 @@ namespace UnityEngine.EventSystems
 
         public static Vector2 ScreenPosition(Transform t) => ToScreen(CanvasRoot(t), t.position);
 
-        public static Rect ScreenRect(Transform t)
-        {
-            var root = CanvasRoot(t);
-            Rect r = t is RectTransform rt ? rt.rect : new Rect(0, 0, 0, 0);
-            Vector3 s = t.lossyScale, p = t.position;
-            Vector2 a = ToScreen(root, p + new Vector3(r.xMin * s.x, r.yMin * s.y, 0));
-            Vector2 b = ToScreen(root, p + new Vector3(r.xMax * s.x, r.yMax * s.y, 0));
-            return new Rect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y));
-        }
-
         // Why a pointer cannot reach `go`, or null: an inactive object on the way up, a CanvasGroup with
         // blocksRaycasts == false (or interactable == false when `forButton`).
         public static string BlockedBy(GameObject go, bool forButton)
