@@ -179,17 +179,8 @@ namespace UnityEngine
         static string StripComment(string line)
         {
             if (line.TrimStart().StartsWith("#")) return "";
-            bool quote = false; int depth = 0;
-            for (int i = 0; i < line.Length; i++)
-            {
-                char c = line[i];
-                if (quote) { if (c == '\\') i++; else if (c == '"') quote = false; continue; }
-                if (c == '"') quote = true;
-                else if (c == '(' || c == '[') depth++;
-                else if (c == ')' || c == ']') depth--;
-                else if (c == '#' && depth == 0 && i > 0 && char.IsWhiteSpace(line[i - 1])) return line.Substring(0, i);
-            }
-            return line;
+            int hash = Scan(line, 0, (i, depth) => line[i] == '#' && depth == 0 && i > 0 && char.IsWhiteSpace(line[i - 1]));
+            return hash < 0 ? line : line.Substring(0, hash);
         }
 
         static void AddComponents(GameObject go, string text, string where, List<Action<GameObject>> refs)
@@ -222,33 +213,38 @@ namespace UnityEngine
             }
         }
 
-        static int FindClose(string s, int open)
+        // Walks s from `from`, passing over quoted strings (with their \ escapes): gives each other character's
+        // index and the bracket depth after it ('(' and '[' open, ')' and ']' close) to stop; returns the first
+        // index stop accepts, or -1.
+        static int Scan(string s, int from, Func<int, int, bool> stop)
         {
             bool quote = false; int depth = 0;
-            for (int i = open; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (quote) { if (c == '\\') i++; else if (c == '"') quote = false; continue; }
-                if (c == '"') quote = true;
-                else if (c == '(' || c == '[') depth++;
-                else if (c == ')' || c == ']') { depth--; if (depth == 0) return i; }
-            }
-            return -1;
-        }
-
-        static List<string> SplitTop(string s, char sep)
-        {
-            var parts = new List<string>();
-            bool quote = false; int depth = 0, start = 0;
-            for (int i = 0; i < s.Length; i++)
+            for (int i = from; i < s.Length; i++)
             {
                 char c = s[i];
                 if (quote) { if (c == '\\') i++; else if (c == '"') quote = false; continue; }
                 if (c == '"') quote = true;
                 else if (c == '(' || c == '[') depth++;
                 else if (c == ')' || c == ']') depth--;
-                else if (c == sep && depth == 0) { parts.Add(s.Substring(start, i - start)); start = i + 1; }
+                if (stop(i, depth)) return i;
             }
+            return -1;
+        }
+
+        static int FindClose(string s, int open)
+        {
+            return Scan(s, open, (i, depth) => depth == 0 && (s[i] == ')' || s[i] == ']'));
+        }
+
+        static List<string> SplitTop(string s, char sep)
+        {
+            var parts = new List<string>();
+            int start = 0;
+            Scan(s, 0, (i, depth) =>
+            {
+                if (s[i] == sep && depth == 0) { parts.Add(s.Substring(start, i - start)); start = i + 1; }
+                return false;
+            });
             parts.Add(s.Substring(start));
             return parts;
         }

@@ -331,7 +331,7 @@ namespace UnityEngine
                 }
                 sBehaviours.Remove(mb);
                 sInvokes.RemoveAll(i => i.Owner == (object)mb);
-                foreach (var co in sCoroutines.Where(x => x.Owner == (object)mb).ToArray()) { co.Done = true; sCoroutines.Remove(co); }
+                StopCoroutines(mb, x => true);
             }
             c.mDestroyed = true;
         }
