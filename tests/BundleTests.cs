@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using TORVILOR;
 using UnityEngine;
@@ -65,8 +66,8 @@ namespace DrawIn.Tests
             return port;
         }
 
-        // Serves the files of a folder on 127.0.0.1 until closed.
-        static HttpListener Serve(string folder, int port)
+        // Serves the files of a folder on 127.0.0.1 until closed; the slow file's second half comes 3.5 s after its first.
+        static HttpListener Serve(string folder, int port, string slow)
         {
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -82,7 +83,11 @@ namespace DrawIn.Tests
                     if (File.Exists(file))
                     {
                         byte[] bytes = File.ReadAllBytes(file);
-                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                        int half = context.Request.Url.AbsolutePath == "/" + slow ? bytes.Length / 2 : 0;
+                        context.Response.OutputStream.Write(bytes, 0, half);
+                        context.Response.OutputStream.Flush();
+                        Thread.Sleep(half > 0 ? 3500 : 0);
+                        context.Response.OutputStream.Write(bytes, half, bytes.Length - half);
                     }
                     else
                     {
@@ -123,14 +128,14 @@ namespace DrawIn.Tests
         }
 
         [Fact]
-        public void UpdateFromWebServiceDownloadsEachBundleWithProgress()
+        public void UpdateFromWebServiceDownloadsEachBundleWithProgressHoweverLongItTakes()
         {
             Game.Start();
             string served = Path.Combine(Game.DataPath, "served");
             WriteBundles(served);
             File.WriteAllText(served + "/" + AssetsBundleUpdater.ManifestName, "# bundles\nModel/tree.assetbundle\nUI/common.assetbundle\n");
             int port = FreeLoopbackPort();
-            HttpListener server = Serve(served, port);
+            HttpListener server = Serve(served, port, "Model/tree.assetbundle");
             try
             {
                 UpdateFromWebService("127.0.0.1:" + port);

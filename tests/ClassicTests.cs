@@ -112,8 +112,10 @@ namespace DrawIn.Tests
             PlayLevel1();
             Game.Run("hold MapBuilder 1.82", "wait 5", "tap btn_setting", "wait 1");
             Assert.Contains("lb_noads text=\"No Ads  $1.99\"", Game.Show());
+            Assert.Contains("to_sound\n      on\n    to_music\n      on\n", Game.Show());
 
             Game.Run("tap to_sound", "tap to_music", "tap btn_NoAds", "tap btn_ranking");
+            Assert.Contains("to_sound\n      off\n    to_music\n      off\n", Game.Show());
             Assert.False(Common.IsHaveSoundEffect);
             Assert.True(WJSound2D.MuteBackground);
             Assert.Contains("[Billing] purchase com.drawin.noads", Game.Log());
@@ -134,6 +136,27 @@ namespace DrawIn.Tests
             Game.Restart();
             Assert.False(Common.IsHaveSoundEffect);
             Assert.True(WJSound2D.MuteBackground);
+        }
+
+        [Fact]
+        public void AuditPackageSettingsHideGuideNoAdsAndRanking()
+        {
+            Game.Start();
+            TORVILOR.SettingReader.ScriptableObject.IsAuditPackage = true;
+            try
+            {
+                PlayLevel1();
+                Game.Run("hold MapBuilder 1.82", "wait 5", "tap btn_setting", "wait 1");
+                string screen = Game.Show();
+                Assert.Contains("btn_tomaplist", screen);
+                Assert.DoesNotContain("btn_guide", screen);
+                Assert.DoesNotContain("btn_NoAds", screen);
+                Assert.DoesNotContain("btn_ranking", screen);
+            }
+            finally
+            {
+                TORVILOR.SettingReader.ScriptableObject.IsAuditPackage = false;
+            }
         }
 
         [Fact]

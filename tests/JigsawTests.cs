@@ -95,6 +95,22 @@ namespace DrawIn.Tests
         }
 
         [Fact]
+        public void ControllerOpenedWithBothCallbacksRunsEachOnce()
+        {
+            OpenList();
+            int created = 0, moved = 0;
+            PanelManager.CreateOtherPanel<JigsawController>("JigsawController", GameObject.Find("Canvas"), panel =>
+            {
+                panel.mJigaswTemplate = JigaswTemplate.Tem("101001");
+                created++;
+            }, PanelManager.CloseType.MoveIn, 0.3f, DG.Tweening.Ease.InOutSine, panel => moved++);
+            Game.Run("wait 1");
+            Assert.Equal(1, created);
+            Assert.Equal(1, moved);
+            Assert.Contains("MapName text=\"Step 1\"", Game.Show());
+        }
+
+        [Fact]
         public void LostModuleOffersContinueOnceAndRewardedVideoReplaysWithTipsLine()
         {
             OpenList();

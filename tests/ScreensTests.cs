@@ -45,7 +45,10 @@ namespace DrawIn.Tests
             Assert.Contains("score text=\"13\"", screen);
             Assert.Contains("level text=\"Level 3\"", screen);
             Assert.Contains("highscore text=\"BEST 13\"", screen);
-            Game.Run("tap btn_retry", "wait 1");
+            GameObject result = Player.Find("GameResultE");
+            Game.Run("tap btn_retry", "wait 0.1");
+            Assert.False(result.GetComponent<CanvasGroup>().blocksRaycasts);
+            Game.Run("wait 0.9");
             Assert.Contains("Map_1001", Game.Show());
             Assert.Contains("lb_score text=\"0\"", Game.Show());
             Assert.Contains("[Sound] play SFX:lose", Game.Log());

@@ -116,12 +116,16 @@ namespace DrawIn.Tests
             Assert.True(showed);
             Assert.Contains("Store\n", Game.Show());
             Assert.DoesNotContain("PopupMenu Event Mask", Game.Show());
+            Vector3 shown = store.transform.Find("content").localPosition;
 
             store.Hide(() => hidden = true);
             Game.Run("wait 1");
             Assert.True(hidden);
             Assert.True(store != null);
             Assert.DoesNotContain("Store", Game.Show());
+            store.Show(null, mode);
+            Game.Run("wait 1");
+            Assert.Equal(shown, store.transform.Find("content").localPosition);
             Assert.DoesNotContain("error:", Game.Log());
         }
     }

@@ -50,7 +50,7 @@ public class SettingPanel : EffectWidget
             Btn_Guide.gameObject.SetActive(false);
             Btn_Ranking.gameObject.SetActive(false);
         }
-        Btn_Ranking.gameObject.SetActive( !GameArchives.IsAndroidPackage() );
+        Btn_Ranking.gameObject.SetActive( !GameArchives.IsAndroidPackage() && !GameArchives.IsAuditPackage() );
         if (Event_ClickGuide == null)
         {
             Btn_Guide.gameObject.SetActive(false);
@@ -73,7 +73,7 @@ public class SettingPanel : EffectWidget
 
     void InitEvent()
     {
-        To_Sound.SetIson(!Common.IsHaveSoundEffect);
+        To_Sound.SetIson(Common.IsHaveSoundEffect);
         To_Music.SetIson(!WJSound2D.MuteBackground);
 
         To_Sound.OnChange += OnChangedSound;

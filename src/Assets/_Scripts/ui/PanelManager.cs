@@ -54,10 +54,10 @@ public class PanelManager : MonoBehaviour
         switch (type)
         {
             case CloseType.MoveIn:
-                item.MoveIn<T>(duration, ease, callback, delay);
+                item.MoveIn<T>(duration, ease, tweencallback, delay);
                 break;
             case CloseType.FadeIn:
-                item.FadeIn<T>(duration, ease, callback, delay);
+                item.FadeIn<T>(duration, ease, tweencallback, delay);
                 break;
         }
 
@@ -188,8 +188,8 @@ public class PanelManager : MonoBehaviour
                         sPanelChunks[i].cEffectWidget.FadeOutAndDestroy(duration, ease, callback);
                         break;
                 }
-                ClosePanelBlocksRaycasts();
                 sPanelChunks.RemoveAt(i);
+                ClosePanelBlocksRaycasts();
                 break;
             }
         }

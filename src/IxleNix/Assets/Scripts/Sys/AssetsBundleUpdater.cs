@@ -12,7 +12,7 @@ namespace TORVILOR
     /// 网络来源: 地址 (不带 "http://" 时补上) 下的清单 "&lt;地址&gt;/bundles.txt", 每行一个文件的相对路径
     /// (如 "UI/common.assetbundle", 空行与 '#' 开头的行忽略), 文件从 "&lt;地址&gt;/&lt;相对路径&gt;" 下载.
     /// 回调顺序: 先 predownload(文件数), 然后每个文件 download(相对路径, 第几个, 总数) (网络时再加 progress),
-    /// 最后 finish(是否成功). 网络请求同步进行, 超时 3 秒; 服务器不应答时以 finish(false) 结束.
+    /// 最后 finish(是否成功). 网络请求同步进行, 等服务器应答超时 3 秒 (不限文件传输时间); 服务器不应答时以 finish(false) 结束.
     /// </summary>
     public sealed class AssetsBundleUpdater : MonoBehaviour
     {
@@ -170,7 +170,7 @@ namespace TORVILOR
                 msHttpClient = new HttpClient();
                 msHttpClient.Timeout = TimeSpan.FromSeconds(TimeoutSeconds);
             }
-            using (HttpResponseMessage response = msHttpClient.GetAsync(url).GetAwaiter().GetResult())
+            using (HttpResponseMessage response = msHttpClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead).GetAwaiter().GetResult())
             {
                 if (!response.IsSuccessStatusCode)
                     throw new HttpRequestException(url + ": " + (int)response.StatusCode + " " + response.ReasonPhrase);

@@ -230,7 +230,7 @@ public class PopupBoxBase : MonoBehaviour
 
         //执行移动动画
         DOTween.Kill(mContent.transform, false);
-        mContent.transform.DOLocalMove(-Vector3.up * 220, 0.6f).SetRelative().SetEase(Ease.InOutSine);
+        mContent.transform.DOLocalMove(-Vector3.up * 220, 0.6f).SetRelative().SetEase(Ease.InOutSine).OnComplete(() => mContent.transform.localPosition += Vector3.up * 220);
         mContent.transform.DOLocalRotate( new Vector3(0,0,-5), 0.3f, RotateMode.Fast).SetDelay(0.3f).SetEase(Ease.InOutSine).OnComplete(()=>{
             if (callback != null)
                 callback();
