@@ -83,10 +83,14 @@ namespace DrawIn.Tests
                     if (File.Exists(file))
                     {
                         byte[] bytes = File.ReadAllBytes(file);
-                        int half = context.Request.Url.AbsolutePath == "/" + slow ? bytes.Length / 2 : 0;
-                        context.Response.OutputStream.Write(bytes, 0, half);
-                        context.Response.OutputStream.Flush();
-                        Thread.Sleep(half > 0 ? 3500 : 0);
+                        int half = 0;
+                        if (context.Request.Url.AbsolutePath == "/" + slow)
+                        {
+                            half = bytes.Length / 2;
+                            context.Response.OutputStream.Write(bytes, 0, half);
+                            context.Response.OutputStream.Flush();
+                            Thread.Sleep(3500);
+                        }
                         context.Response.OutputStream.Write(bytes, half, bytes.Length - half);
                     }
                     else
