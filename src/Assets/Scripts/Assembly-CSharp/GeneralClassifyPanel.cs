@@ -35,7 +35,7 @@ public class GeneralClassifyPanel : EffectWidget
     {
         List<ClassifyTemplate> mLis_ClassifyTemplate = ClassifyTemplate.Lis ();
         for (int i = 0; i < mLis_ClassifyTemplate.Count; i++) {
-            GameObject go = Instantiate (Model_Classify, vlg_Group.transform) as GameObject;
+            GameObject go = Instantiate (Model_Classify, vlg_Group.transform);
             ClassifyBtn mClassifyBtn = go.AddComponent<ClassifyBtn> ();
             go.gameObject.SetActive (true);
 

@@ -111,7 +111,7 @@ public class PBase : MonoBehaviour
     /// </summary>
     protected void OpenTheMultiTouch()
     {
-        UICamera[] cameraArray = FindObjectsOfType<UICamera>() as UICamera[];
+        UICamera[] cameraArray = FindObjectsOfType<UICamera>();
         for (int i = 0; i < cameraArray.Length; i++)
         {
             cameraArray[i].allowMultiTouch = true;
@@ -123,7 +123,7 @@ public class PBase : MonoBehaviour
     /// </summary>
     protected void CloseTheMultiTouch()
     {
-        UICamera[] cameraArray = FindObjectsOfType<UICamera>() as UICamera[];
+        UICamera[] cameraArray = FindObjectsOfType<UICamera>();
         for (int i = 0; i < cameraArray.Length; i++)
         {
             cameraArray[i].allowMultiTouch = false;

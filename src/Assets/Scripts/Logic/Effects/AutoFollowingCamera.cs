@@ -225,19 +225,19 @@ public class AutoFollowingCamera : MonoBehaviour
 				if( touch0.phase == TouchPhase.Began || touch1.phase == TouchPhase.Began )
 				{
 					// 双指响应 按下
-					Vector2 size = new Vector2( (float)touch0.position.x / Screen.width,
-						( float)touch0.position.y / Screen.height ) ;
-					Vector2 size1 = new Vector2( (float)touch1.position.x / Screen.width,
-						( float)touch1.position.y / Screen.height ) ;
+					Vector2 size = new Vector2( touch0.position.x / Screen.width,
+						touch0.position.y / Screen.height ) ;
+					Vector2 size1 = new Vector2( touch1.position.x / Screen.width,
+						touch1.position.y / Screen.height ) ;
 					OnDoubleTouchBegin( ( touch0.position + touch1.position ) / 2, ( size - size1 ).magnitude ) ;
 				}
 				else if( touch0.phase == TouchPhase.Moved || touch1.phase == TouchPhase.Moved )
 				{
 					// 双指响应 移动
-					Vector2 size = new Vector2( (float)touch0.position.x / Screen.width,
-						( float)touch0.position.y / Screen.height ) ;
-					Vector2 size1 = new Vector2( (float)touch1.position.x / Screen.width,
-						( float)touch1.position.y / Screen.height ) ;
+					Vector2 size = new Vector2( touch0.position.x / Screen.width,
+						touch0.position.y / Screen.height ) ;
+					Vector2 size1 = new Vector2( touch1.position.x / Screen.width,
+						touch1.position.y / Screen.height ) ;
 					OnDoubleMoving( ( size - size1 ).magnitude ) ;
 				}
 			}
