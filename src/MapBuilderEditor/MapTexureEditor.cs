@@ -157,8 +157,8 @@ public class MapTexureEditor : EffectWidget {
         for (int i = 0; i < mLis_SignPoint.Count; i++)
         {
             LineData mLineData = new LineData();
-            int preIndex = i + 1 < mLis_SignPoint.Count ? i + 1 : 0;
-            mLineData.SetSingPoint(mLis_SignPoint[i], mLis_SignPoint[preIndex]);
+            int nextIndex = i + 1 < mLis_SignPoint.Count ? i + 1 : 0;
+            mLineData.SetSingPoint(mLis_SignPoint[i], mLis_SignPoint[nextIndex]);
             mLis_LineData.Add(mLineData);
         }
         //计算出角度，加出路线总长度
@@ -415,15 +415,15 @@ public class MapTexureEditor : EffectWidget {
 
     public float GetAngle(Vector3 a, Vector3 b, Vector3 c)
     {
-        Vector3 cb = b - a;
-        Vector3 ab = c - b;
-        Debug.DrawLine(b, b + cb.normalized * 5, Color.green);
-        Debug.DrawLine(b, b + ab.normalized * 5, Color.red);
-        Vector3 zn = Vector3.Cross(cb, ab);
-        Vector3 v1 = GetVerticalDir(b, a);
-        float cal = Vector3.Dot(v1, ab);
-        float angle = Vector3.Angle(cb, ab);
-        if (cal > 0) { angle = -angle; }
+        Vector3 ab = b - a;
+        Vector3 bc = c - b;
+        Debug.DrawLine(b, b + ab.normalized * 5, Color.green);
+        Debug.DrawLine(b, b + bc.normalized * 5, Color.red);
+        Vector3 cross = Vector3.Cross(ab, bc);
+        Vector3 dir = GetVerticalDir(b, a);
+        float dot = Vector3.Dot(dir, bc);
+        float angle = Vector3.Angle(ab, bc);
+        if (dot > 0) { angle = -angle; }
         return angle;
     }
     /// <summary>

@@ -167,8 +167,6 @@ public class GuidePanel : EffectWidget
         }
     }
 
-    private static TweenCallback ir;
-
     IEnumerator DoSomething()
     {
         if (EndTweenIndex < mLis_LineData.Count)
@@ -281,11 +279,11 @@ public class GuidePanel : EffectWidget
     {
         for (int i = 0; i < mLis_SignPoint.Count; i++)
         {
-            LineData lFD = new LineData();
+            LineData lineData = new LineData();
             int next = i + 1 < mLis_SignPoint.Count ? i + 1 : 0;
-            lFD.SetSingPoint(mLis_SignPoint[i], mLis_SignPoint[next]);
+            lineData.SetSingPoint(mLis_SignPoint[i], mLis_SignPoint[next]);
 
-            mLis_LineData.Add(lFD);
+            mLis_LineData.Add(lineData);
         }
         for (int i = 0; i < mLis_LineData.Count; i++)
         {
@@ -294,7 +292,7 @@ public class GuidePanel : EffectWidget
             //当前线与上一根线之间的角度
             float angle = 0;
             //对初始线头的处理
-            float angle2 = 0;
+            float initAngle = 0;
             if (i == 0)
             {
                 angle = GetAngle(mLis_LineData[i].StartSign.position + Vector3.left, mLis_LineData[i].StartSign.position, mLis_LineData[i].EndSign.position);
@@ -304,9 +302,9 @@ public class GuidePanel : EffectWidget
             {
                 angle = GetAngle(mLis_LineData[pre].StartSign.position, mLis_LineData[i].StartSign.position, mLis_LineData[i].EndSign.position);
             }
-            angle2 = GetAngle(mLis_LineData[i].StartSign.position + Vector3.left, mLis_LineData[i].StartSign.position, mLis_LineData[i].EndSign.position);
+            initAngle = GetAngle(mLis_LineData[i].StartSign.position + Vector3.left, mLis_LineData[i].StartSign.position, mLis_LineData[i].EndSign.position);
 
-            mLis_LineData[i].InitAngle = angle2;
+            mLis_LineData[i].InitAngle = initAngle;
             mLis_LineData[i].SetRotAngle(angle);
             mLis_LineData[i].StartLength = AllLenght;
             AllLenght += mLis_LineData[i].Length;
@@ -317,7 +315,7 @@ public class GuidePanel : EffectWidget
         Grade_Two = AllLenght * mMapTemplate.LineTwo;
         Grade_Three = AllLenght * mMapTemplate.LineThree;
 
-        float lifetime = 0;
+        float offsetLength = 0;
         Transform prent = transform;
 
         for (int i = 0; i < mLis_LineData.Count; i++)
@@ -336,7 +334,7 @@ public class GuidePanel : EffectWidget
             basics.anchoredPosition = Vector2.zero;
             basics.sizeDelta = new Vector2(mLis_LineData[i].Length, rc.sizeDelta.y);
             basics.gameObject.SetActive(true);
-            if (lifetime + mLis_LineData[i].Length < Grade_One)
+            if (offsetLength + mLis_LineData[i].Length < Grade_One)
             {
                 RectTransform rc1 = Instantiate(mHintLine_Common,
                     basics.transform);
@@ -348,9 +346,9 @@ public class GuidePanel : EffectWidget
             }
             else
             {
-                if (Grade_One >= lifetime && Grade_One <= lifetime + mLis_LineData[i].Length)
+                if (Grade_One >= offsetLength && Grade_One <= offsetLength + mLis_LineData[i].Length)
                 {
-                    float width = Grade_One - lifetime;
+                    float width = Grade_One - offsetLength;
                     if (width > 0)
                     {
                         RectTransform rc1 = Instantiate
@@ -364,9 +362,9 @@ public class GuidePanel : EffectWidget
                     }
 
                     float width1 = Grade_Two - Grade_One;
-                    if (width1 > lifetime + mLis_LineData[i].Length - Grade_One)
+                    if (width1 > offsetLength + mLis_LineData[i].Length - Grade_One)
                     {
-                        width1 = lifetime + mLis_LineData[i].Length - Grade_One;
+                        width1 = offsetLength + mLis_LineData[i].Length - Grade_One;
                     }
                     RectTransform rc2 = Instantiate
                         (mHintLine_One_Class,
@@ -378,11 +376,11 @@ public class GuidePanel : EffectWidget
                     mLis_LineData[i].SetNeeHideImage(rc2.transform);
                 }
 
-                if (Grade_Two >= lifetime && Grade_Two <= lifetime + mLis_LineData[i].Length)
+                if (Grade_Two >= offsetLength && Grade_Two <= offsetLength + mLis_LineData[i].Length)
                 {
-                    float width = Grade_Two - lifetime;
+                    float width = Grade_Two - offsetLength;
 
-                    if (width > 0 && Grade_One < lifetime)
+                    if (width > 0 && Grade_One < offsetLength)
                     {
                         RectTransform rc1 = Instantiate(mHintLine_One_Class,
                                
@@ -395,9 +393,9 @@ public class GuidePanel : EffectWidget
                     }
 
                     float width1 = Grade_Three - Grade_Two;
-                    if (width1 > lifetime + mLis_LineData[i].Length - Grade_Two)
+                    if (width1 > offsetLength + mLis_LineData[i].Length - Grade_Two)
                     {
-                        width1 = lifetime + mLis_LineData[i].Length - Grade_Two;
+                        width1 = offsetLength + mLis_LineData[i].Length - Grade_Two;
                     }
                     RectTransform rc2 = Instantiate
                         (mHintLine_Tow_Class,
@@ -409,11 +407,11 @@ public class GuidePanel : EffectWidget
                     mLis_LineData[i].SetNeeHideImage(rc2.transform);
                 }
 
-                if (Grade_Three >= lifetime && Grade_Three <= lifetime + mLis_LineData[i].Length)
+                if (Grade_Three >= offsetLength && Grade_Three <= offsetLength + mLis_LineData[i].Length)
                 {
-                    float width = Grade_Three - lifetime;
+                    float width = Grade_Three - offsetLength;
 
-                    if (width > 0 && Grade_Two < lifetime)
+                    if (width > 0 && Grade_Two < offsetLength)
                     {
                         RectTransform rc1 = Instantiate(mHintLine_Tow_Class,
                                 basics.transform);
@@ -425,9 +423,9 @@ public class GuidePanel : EffectWidget
                     }
 
                     float width1 = AllLenght - Grade_Three;
-                    if (width1 > lifetime + mLis_LineData[i].Length - Grade_Three)
+                    if (width1 > offsetLength + mLis_LineData[i].Length - Grade_Three)
                     {
-                        width1 = lifetime + mLis_LineData[i].Length - Grade_Three;
+                        width1 = offsetLength + mLis_LineData[i].Length - Grade_Three;
                     }
                     RectTransform rc2 = Instantiate
                         (mHintLine_Three_Class,
@@ -438,7 +436,7 @@ public class GuidePanel : EffectWidget
                     rc2.gameObject.SetActive(true);
                     mLis_LineData[i].SetNeeHideImage(rc2.transform);
                 }
-                if (lifetime >= Grade_One && lifetime + mLis_LineData[i].Length <= Grade_Two)
+                if (offsetLength >= Grade_One && offsetLength + mLis_LineData[i].Length <= Grade_Two)
                 {
                     RectTransform rc2 = Instantiate
                         (mHintLine_One_Class,
@@ -449,7 +447,7 @@ public class GuidePanel : EffectWidget
                     rc2.gameObject.SetActive(true);
                     mLis_LineData[i].SetNeeHideImage(rc2.transform);
                 }
-                if (lifetime >= Grade_Two && lifetime + mLis_LineData[i].Length <= Grade_Three)
+                if (offsetLength >= Grade_Two && offsetLength + mLis_LineData[i].Length <= Grade_Three)
                 {
                     RectTransform rc2 = Instantiate
                         (mHintLine_Tow_Class,
@@ -460,7 +458,7 @@ public class GuidePanel : EffectWidget
                     rc2.gameObject.SetActive(true);
                     mLis_LineData[i].SetNeeHideImage(rc2.transform);
                 }
-                if (lifetime >= Grade_Three)
+                if (offsetLength >= Grade_Three)
                 {
                     RectTransform rc2 = Instantiate
                         (mHintLine_Three_Class,
@@ -472,7 +470,7 @@ public class GuidePanel : EffectWidget
                     mLis_LineData[i].SetNeeHideImage(rc2.transform);
                 }
             }
-            lifetime += mLis_LineData[i].Length;
+            offsetLength += mLis_LineData[i].Length;
 
             RectTransform rcc = Instantiate(mDrawLine, prent);
 
@@ -621,11 +619,11 @@ public class GuidePanel : EffectWidget
     void MoveScale(PointerEventData t)
     {
         click.onPointerClick -= MoveScale;
-        RectTransform gameingPanel = gameObject.GetComponent<RectTransform>();
-        RectTransform trans = GameObject.Find("Canvas").GetComponent<RectTransform>();
+        RectTransform panel = gameObject.GetComponent<RectTransform>();
+        RectTransform canvas = GameObject.Find("Canvas").GetComponent<RectTransform>();
 
-        Vector3 t2 = trans.sizeDelta * 0.5f - gameingPanel.sizeDelta * 0.25f - Vector2.up * 150f - Vector2.right*20f;
-        Vector3 target=new Vector3(-t2.x,t2.y,t2.z);
+        Vector3 corner = canvas.sizeDelta * 0.5f - panel.sizeDelta * 0.25f - Vector2.up * 150f - Vector2.right*20f;
+        Vector3 target=new Vector3(-corner.x,corner.y,corner.z);
         transform.DOLocalMove(target, 0.5f);
 
         transform.DOScale(Vector3.one*0.5f, 0.5f).OnComplete(()=>

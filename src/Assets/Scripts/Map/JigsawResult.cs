@@ -50,7 +50,7 @@ public class JigsawResult : EffectWidget
 		base.SuperOnAwake();
 		if (Social.localUser.authenticated)
 		{
-			Social.ReportScore((long)GameArchives.GetAllStarCount(), "stars_leaderboard_drawin", null);
+			Social.ReportScore(GameArchives.GetAllStarCount(), "stars_leaderboard_drawin", null);
 		}
 	}
 
@@ -226,13 +226,13 @@ public class JigsawResult : EffectWidget
 
 	private void AlphaTween(RectTransform tran)
 	{
-		CanvasGroup component = tran.GetComponent<CanvasGroup>();
-		component.alpha = 0f;
-		component.DOKill();
+		CanvasGroup canvasGroup = tran.GetComponent<CanvasGroup>();
+		canvasGroup.alpha = 0f;
+		canvasGroup.DOKill();
 		DOTween.To(() => 0, delegate(int a)
 		{
-			component.alpha = a;
-		}, 1, 0.4f).SetId(component).SetDelay(0f);
+			canvasGroup.alpha = a;
+		}, 1, 0.4f).SetId(canvasGroup).SetDelay(0f);
 	}
 
 	private void PostionTween(RectTransform tran, float startPos, float endPos)

@@ -156,7 +156,6 @@ public class MapJigsaw : EffectWidget
     private RectTransform mHintLine_Three_Class;
     private RectTransform mHintLine_Tips_Class;
 
-    private static ED_1Param<GuidePanel> ge;
 	// Use this for initialization
 	protected override void SuperOnStart () 
 	{
@@ -771,9 +770,9 @@ public class MapJigsaw : EffectWidget
 
         Vector3 cross = Vector3.Cross(ab, bc);
         Vector3 dir = GetVerticalDir(b, a);
-        float direceAngle = Vector3.Dot(dir, bc);
+        float dot = Vector3.Dot(dir, bc);
         float angle = Vector3.Angle(ab, bc);
-        if (direceAngle > 0)
+        if (dot > 0)
         {
             angle = -angle;
         }
@@ -783,8 +782,8 @@ public class MapJigsaw : EffectWidget
     //a,b点组成的线，顺时针90度方向
     public static Vector3 GetVerticalDir(Vector3 a, Vector3 b)
     {
-        Vector3 SD = a - b;
-        Vector3 dir = Quaternion.Euler(0, 0, -90) * SD.normalized;
+        Vector3 lineDir = a - b;
+        Vector3 dir = Quaternion.Euler(0, 0, -90) * lineDir.normalized;
         return dir;
     }
 }

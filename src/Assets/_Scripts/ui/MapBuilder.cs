@@ -824,8 +824,8 @@ public class MapBuilder : EffectWidget
         Debug.DrawLine(b, b + ab.normalized * 5, Color.green);
         Debug.DrawLine(b, b + bc.normalized * 5, Color.red);
 
-        Vector3 c_v3 = GetVerticalDir(b, a);
-        float dot = Vector3.Dot(c_v3, bc);
+        Vector3 dir = GetVerticalDir(b, a);
+        float dot = Vector3.Dot(dir, bc);
 
         float angle = Vector3.Angle(ab, bc);
 

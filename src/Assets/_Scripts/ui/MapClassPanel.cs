@@ -13,7 +13,7 @@ public class MapClassPanel : EffectWidget
     private CText lb_Needstar;                                                          //需要的星星文字
     private GameObject mTipsPopup;                                                      //弹出
     private bool IsUnLock;                                                              //是否解锁
-    private int NeedStarCount;
+    private int NeedLevelCount;
     public int FromType = -1;                                                       //来自何处-1未知2基础进入1常规
 
     /// <summary>
@@ -68,8 +68,8 @@ public class MapClassPanel : EffectWidget
 
     private void InitEndLessUI()
     {
-        NeedStarCount = GameArchives.UnLockEndlessLevelCount;
-        IsUnLock = GameArchives.GetPassLevelCount() >= NeedStarCount || GameArchives.IsAuditPackage();
+        NeedLevelCount = GameArchives.UnLockEndlessLevelCount;
+        IsUnLock = GameArchives.GetPassLevelCount() >= NeedLevelCount || GameArchives.IsAuditPackage();
         Common.SetString(mTipsPopup.gameObject, "lockTips", "@1078");
         RectTransform endless = WJUtils.FindComponent<RectTransform>(gameObject, "endless");
         Text lbScore = WJUtils.FindComponent<Text>(endless.gameObject, "lb_score");
@@ -145,7 +145,7 @@ public class MapClassPanel : EffectWidget
         else
         {
             MT.Track("selectMode", FromType, 5,GameArchives.GetAllStarCount());
-            lb_Needstar.text = string.Format(Common.GetString("@1077"), NeedStarCount - GameArchives.GetPassLevelCount());
+            lb_Needstar.text = string.Format(Common.GetString("@1077"), NeedLevelCount - GameArchives.GetPassLevelCount());
             mTipsPopup.SetActive(true);
             tipsAnimator.Play("mapclasstipspopup");
         }

@@ -76,10 +76,10 @@ public class MapListPanel : EffectWidget
 
     private Transform InstantiateItem(int modelIndex,int dataIndex)
     {
-        MapTemplate type = null;
+        MapTemplate temp = null;
         try
         {
-            type = lis_MapTemplate[dataIndex];
+            temp = lis_MapTemplate[dataIndex];
         }
         catch (Exception)
         {
@@ -87,10 +87,10 @@ public class MapListPanel : EffectWidget
         }
         RectTransform go = Instantiate(mGardeModel, mListView.transform);
         go.gameObject.SetActive(true);
-        MapGarde mone = MapGarde.Create(type, go, SelectMap);
-        mone.name = modelIndex + string.Empty;
-        mDic_MapGarde.Add(modelIndex, mone);
-        return mone.transform;
+        MapGarde item = MapGarde.Create(temp, go, SelectMap);
+        item.name = modelIndex + string.Empty;
+        mDic_MapGarde.Add(modelIndex, item);
+        return item.transform;
     }
 
     private Transform InstantiateGroup(int dataIndex)
@@ -169,7 +169,7 @@ public class MapListPanel : EffectWidget
             PopupTipsPanel.PopupTips("请连接网络以开放关卡");
             return;
         }
-        MapBuilder map =  PanelManager.Create<MapBuilder>("MapBuilder", GameObject.Find("Canvas"),
+        PanelManager.Create<MapBuilder>("MapBuilder", GameObject.Find("Canvas"),
             delegate(MapBuilder render)
             {
                 render.mClassifyTemplate = mClassifyTemplate;

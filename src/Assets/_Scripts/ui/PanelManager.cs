@@ -15,7 +15,7 @@ public class PanelManager : MonoBehaviour
     private static int sNowPanelTier = -1;
 
     //列队记录打开的功能窗口
-    static List<PanelInfo> sPanelChunks = new List<PanelInfo>();
+    static List<PanelInfo> sOpenPanels = new List<PanelInfo>();
 
     #region 管理器初始化
 
@@ -121,7 +121,7 @@ public class PanelManager : MonoBehaviour
             CloseAllOldPanel();
         }
         //如果该功能窗口已经打开，并且还不可以重复打开 2. 关闭所有功能窗口
-        else if (sPanelChunks.Exists((PanelInfo pi) =>
+        else if (sOpenPanels.Exists((PanelInfo pi) =>
         {
             return pi.tPanelTemplate.PanelName == temp.PanelName;
         })
@@ -141,11 +141,11 @@ public class PanelManager : MonoBehaviour
         }
         //记录
         PanelInfo panelInfo = new PanelInfo(newPanel, temp);
-        if (sPanelChunks.Count <= 0)
+        if (sOpenPanels.Count <= 0)
         {
             sNowPanelTier = temp.Tier;
         }
-        sPanelChunks.Add(panelInfo);
+        sOpenPanels.Add(panelInfo);
 
         OpenPanelBlocksRaycasts();
     }
@@ -155,11 +155,11 @@ public class PanelManager : MonoBehaviour
     /// </summary>
     public static void CloseAllOldPanel()
     {
-        for (int i = 0; i < sPanelChunks.Count; i++)
+        for (int i = 0; i < sOpenPanels.Count; i++)
         {
-            sPanelChunks[i].cEffectWidget.MoveOutAndDestroy(0.3f, Ease.InOutSine);
+            sOpenPanels[i].cEffectWidget.MoveOutAndDestroy(0.3f, Ease.InOutSine);
         }
-        sPanelChunks.Clear();
+        sOpenPanels.Clear();
     }
 
     /// <summary>
@@ -172,23 +172,23 @@ public class PanelManager : MonoBehaviour
     /// <param name="callback">回调</param>
     public static void ClosePanel(EffectWidget panel, CloseType type = CloseType.MoveOutAndDestroy, float duration = 0.3F, Ease ease = Ease.InOutSine, ED_Void callback = null)
     {
-        for (int i = 0; i < sPanelChunks.Count; i++)
+        for (int i = 0; i < sOpenPanels.Count; i++)
         {
-            if (sPanelChunks[i].cEffectWidget == panel)
+            if (sOpenPanels[i].cEffectWidget == panel)
             {
                 switch (type)
                 {
                     case CloseType.None:
-                        Destroy(sPanelChunks[i].cEffectWidget.gameObject);
+                        Destroy(sOpenPanels[i].cEffectWidget.gameObject);
                         break;
                     case CloseType.MoveOutAndDestroy:
-                        sPanelChunks[i].cEffectWidget.MoveOutAndDestroy(duration, ease, callback);
+                        sOpenPanels[i].cEffectWidget.MoveOutAndDestroy(duration, ease, callback);
                         break;
                     case CloseType.FadeOutAndDestroy:
-                        sPanelChunks[i].cEffectWidget.FadeOutAndDestroy(duration, ease, callback);
+                        sOpenPanels[i].cEffectWidget.FadeOutAndDestroy(duration, ease, callback);
                         break;
                 }
-                sPanelChunks.RemoveAt(i);
+                sOpenPanels.RemoveAt(i);
                 ClosePanelBlocksRaycasts();
                 break;
             }
@@ -197,11 +197,11 @@ public class PanelManager : MonoBehaviour
 
     public static void ClosePanelBlocksRaycasts()
     {
-        for (int i = sPanelChunks.Count - 1; i >= 0; i--)
+        for (int i = sOpenPanels.Count - 1; i >= 0; i--)
         {
-            if (sPanelChunks[i].tPanelTemplate.Tier == sNowPanelTier)
+            if (sOpenPanels[i].tPanelTemplate.Tier == sNowPanelTier)
             {
-                sPanelChunks[i].cEffectWidget.SetBlocksRaycasts(true);
+                sOpenPanels[i].cEffectWidget.SetBlocksRaycasts(true);
                 break;
             }
         }
@@ -209,11 +209,11 @@ public class PanelManager : MonoBehaviour
 
     public static void OpenPanelBlocksRaycasts()
     {
-        for (int i = 0; i < sPanelChunks.Count; i++)
+        for (int i = 0; i < sOpenPanels.Count; i++)
         {
-            if (i <= (sPanelChunks.Count - 2))
+            if (i <= (sOpenPanels.Count - 2))
             {
-                sPanelChunks[i].cEffectWidget.SetBlocksRaycasts(false);
+                sOpenPanels[i].cEffectWidget.SetBlocksRaycasts(false);
                 break;
             }
         }
@@ -225,7 +225,7 @@ public class PanelManager : MonoBehaviour
     /// <param name="sceneName">场景名称</param>
     public static void LoadScene(string sceneName)
     {
-        sPanelChunks.Clear();
+        sOpenPanels.Clear();
         SceneManager.LoadScene(sceneName);
     }
     #endregion

@@ -5,7 +5,7 @@ using Debug = UnityEngine.Debug;
 
 public class EffectWidget : MonoBehaviour
 {
-	private RectTransform mCanvasScaler;
+	private RectTransform mCanvasRect;
 	private CanvasGroup mCanvasGroup;
 
 	private void Awake()
@@ -20,7 +20,7 @@ public class EffectWidget : MonoBehaviour
 
 	protected virtual void SuperOnAwake()
 	{
-		mCanvasScaler = GameObject.Find("Canvas").GetComponent<RectTransform>();
+		mCanvasRect = GameObject.Find("Canvas").GetComponent<RectTransform>();
 		mCanvasGroup = gameObject.GetComponent<CanvasGroup>();
 		if (mCanvasGroup == null)
 		{
@@ -35,7 +35,7 @@ public class EffectWidget : MonoBehaviour
 
 	public void PlaceToSide()
 	{
-		gameObject.transform.localPosition = new Vector2( mCanvasScaler.sizeDelta.x, 0 );
+		gameObject.transform.localPosition = new Vector2( mCanvasRect.sizeDelta.x, 0 );
 	}
 
 	public void SetBlocksRaycasts( bool isOpen )
@@ -65,7 +65,7 @@ public class EffectWidget : MonoBehaviour
 	{
 		SetBlocksRaycasts(false);
 		DOTween.Kill(mCanvasGroup);
-		gameObject.transform.DOLocalMove(new Vector2(-mCanvasScaler.sizeDelta.x, gameObject.transform.localPosition.y), duration)
+		gameObject.transform.DOLocalMove(new Vector2(-mCanvasRect.sizeDelta.x, gameObject.transform.localPosition.y), duration)
 			.SetEase(ease)
 			.OnComplete(() =>
 			{

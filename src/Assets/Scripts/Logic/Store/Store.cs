@@ -33,8 +33,8 @@ public class Store : PopupBoxBase
 
     protected static Store Create(string prefabName)
     {
-        GameObject gameObject = GameObject.Find("UI Root/Screen_Center");
-        GameObject gameObj = WJUtils.InstantiatePrefab(prefabName, gameObject);
+        GameObject parent = GameObject.Find("UI Root/Screen_Center");
+        GameObject gameObj = WJUtils.InstantiatePrefab(prefabName, parent);
 
         return gameObj.AddComponent<Store>();
     }
