@@ -10,7 +10,7 @@ public class MapClassPanel : EffectWidget
     private Button Btn_Comesoon;                                                //待续按钮
     private Button Btn_Close;                                                            //关闭按钮
     private Animator tipsAnimator;                                                      //动画
-    private CText lb_Needstar;                                                          //需要的星星文字
+    private Text lb_Needstar;                                                           //需要的星星文字
     private GameObject mTipsPopup;                                                      //弹出
     private bool IsUnLock;                                                              //是否解锁
     private int NeedLevelCount;
@@ -48,7 +48,7 @@ public class MapClassPanel : EffectWidget
         Btn_Comesoon = WJUtils.FindComponent<Button>(gameObject, "btn_comesoon");
         mTipsPopup = WJUtils.FindGameObjectByName(gameObject, "TipsPopup");
         tipsAnimator = WJUtils.FindComponent<Animator>(mTipsPopup, "tipsAnimator");
-        lb_Needstar = WJUtils.FindComponent<CText>(mTipsPopup, "needstar");
+        lb_Needstar = WJUtils.FindComponent<Text>(mTipsPopup, "needstar");
         Btn_Close = WJUtils.FindComponent<Button>(mTipsPopup, "btn_close");
         RectTransform generalTransform = WJUtils.FindComponent<RectTransform>(gameObject, "general");
         WJUtils.FindGameObjectByName(generalTransform.gameObject, "new")
