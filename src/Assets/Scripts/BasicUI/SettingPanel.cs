@@ -122,7 +122,7 @@ public class SettingPanel : EffectWidget
     void OnClickNoAds()
     {
         MT.Track("iap", 1, string.Empty, GameArchives.IAPNoAdsFrom);
-        WJUtils.InAppPurchase(9002, StoreTemplate.Tem("NoAds").IapId, (_, callbackValue) =>
+        WJUtils.InAppPurchase(Store.PURCHASED_TAG, StoreTemplate.Tem("NoAds").IapId, (_, callbackValue) =>
         {
             MT.Track("iap", 2, string.Empty, GameArchives.IAPNoAdsFrom);
             MT.Track("pay", GameArchives.IAPNoAdsFrom, "NoAds" ,Common.GetProductNumericPriceByIapId(callbackValue) + "." + Common.GetProductCurrencyCodeByIapId(callbackValue));

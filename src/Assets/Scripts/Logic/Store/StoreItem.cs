@@ -32,7 +32,7 @@ public class StoreItem : DirtyObject
 
         StoreTemplate t = StoreTemplate.Tem(gameObject.name);
 
-        WJUtils.InAppPurchase((int)Store.PURCHASED_TAG, t.IapId, (callbackTag, callbackValue) =>
+        WJUtils.InAppPurchase(Store.PURCHASED_TAG, t.IapId, (callbackTag, callbackValue) =>
         {
             //根据不同类型播放不同的声音
             string storeTag = gameObject.name;
