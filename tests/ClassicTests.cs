@@ -159,10 +159,12 @@ namespace DrawIn.Tests
             }
         }
 
-        [Fact]
-        public void GuideDemoLoopsShrinksOnTapAndClosesWhenTheLevelIsTouched()
+        [Theory]
+        [InlineData("")]
+        [InlineData("fa-IR")]
+        public void GuideDemoLoopsShrinksOnTapAndClosesWhenTheLevelIsTouched(string culture)
         {
-            Game.Start();
+            Game.Start(culture: culture);
             PlayLevel1();
             Game.Run("tap btn_setting", "wait 1", "tap btn_guide", "wait 1");
             Assert.Contains("tips text=\"Hold!\"", Game.Show());

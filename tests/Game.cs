@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using DrawIn.Example;
 using UnityEngine;
@@ -12,8 +13,10 @@ namespace DrawIn.Tests
     {
         public static string DataPath;
 
-        public static void Start(bool acceptConsent = true)
+        /// `culture` is the device's number format ("" for the invariant one).
+        public static void Start(bool acceptConsent = true, string culture = "")
         {
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
             DataPath = Path.Combine(Path.GetTempPath(), "drawin-tests", Guid.NewGuid().ToString("N"));
             Host.Start(DataPath);
             if (acceptConsent)

@@ -11,9 +11,9 @@ namespace DrawIn.Tests
         const string Item = "JigaswListPanel/Scroll View/Viewport/Content/";
 
         /// A player who passed the 10 classic levels Jigsaw needs and the given puzzles opens the Jigsaw list.
-        static void OpenList(int completePuzzles = 0)
+        static void OpenList(int completePuzzles = 0, string culture = "")
         {
-            Game.Start();
+            Game.Start(culture: culture);
             for (int i = 0; i < 10; i++)
             {
                 GameArchives.SetGarde((1001 + i).ToString(), 3);
@@ -110,10 +110,12 @@ namespace DrawIn.Tests
             Assert.Contains("MapName text=\"Step 1\"", Game.Show());
         }
 
-        [Fact]
-        public void LostModuleOffersContinueOnceAndRewardedVideoReplaysWithTipsLine()
+        [Theory]
+        [InlineData("")]
+        [InlineData("fa-IR")]
+        public void LostModuleOffersContinueOnceAndRewardedVideoReplaysWithTipsLine(string culture)
         {
-            OpenList();
+            OpenList(0, culture);
             Game.Run("tap " + Item + "0/Select", "wait 1", "hold MapJigsaw 0.3", "wait 4.5");
             string screen = Game.Show();
             Assert.Contains("JigsawContinue", screen);

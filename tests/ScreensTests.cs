@@ -178,10 +178,12 @@ namespace DrawIn.Tests
             }));
         }
 
-        [Fact]
-        public void LineViewShowsTheLevelsHintLines()
+        [Theory]
+        [InlineData("")]
+        [InlineData("fa-IR")]
+        public void LineViewShowsTheLevelsHintLines(string culture)
         {
-            Game.Start();
+            Game.Start(culture: culture);
             MapTexureEditor.Create(MapTemplate.Tem("1001"));
             Game.Run("wait 0.5");
             string screen = Game.Show();

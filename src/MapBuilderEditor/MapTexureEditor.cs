@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -139,9 +140,9 @@ public class MapTexureEditor : EffectWidget {
         for (int i = 0; i < lineString.Length; i++)
         {
             string[] pointString = lineString[i].Split(',');
-            float x = float.Parse(pointString[0]);
-            float y = float.Parse(pointString[1]);
-            float z = float.Parse(pointString[2]);
+            float x = float.Parse(pointString[0], CultureInfo.InvariantCulture);
+            float y = float.Parse(pointString[1], CultureInfo.InvariantCulture);
+            float z = float.Parse(pointString[2], CultureInfo.InvariantCulture);
             Vector3 signPos = new Vector3(x, y, z);
             RectTransform point = GameObject.Instantiate<RectTransform>(mSignPoint);
             point.transform.parent = mSignParent.transform;

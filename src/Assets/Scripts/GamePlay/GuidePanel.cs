@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -262,9 +263,9 @@ public class GuidePanel : EffectWidget
         for (int i = 0; i < str_Point.Length; i++)
         {
             string [] str_postion = str_Point[i].Split(',');
-            float positionX = float.Parse(str_postion[0]);
-            float positionY = float.Parse(str_postion[1]);
-            float posotionZ = float.Parse(str_postion[2]);
+            float positionX = float.Parse(str_postion[0], CultureInfo.InvariantCulture);
+            float positionY = float.Parse(str_postion[1], CultureInfo.InvariantCulture);
+            float posotionZ = float.Parse(str_postion[2], CultureInfo.InvariantCulture);
             Vector3 v3 = new Vector3(positionX, positionY, posotionZ);
             RectTransform rc = Instantiate(mSignPoint);
             rc.transform.parent = mSignParent.transform;

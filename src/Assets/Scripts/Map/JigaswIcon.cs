@@ -1,4 +1,5 @@
 using DG.Tweening;
+using System.Globalization;
 using UnityEngine;
 
 public class JigaswIcon : MonoBehaviour
@@ -17,7 +18,7 @@ public class JigaswIcon : MonoBehaviour
                 parent.transform.localScale = Vector3.one;
                 JigaswModelueTemplate temp = JigaswModelueTemplate.Tem(lis_modelKey[i]);
                 string[] rect = temp.MapRect.Split(',');
-                parent.anchoredPosition = new Vector2(float.Parse(rect[0]), float.Parse(rect[1]));
+                parent.anchoredPosition = new Vector2(float.Parse(rect[0], CultureInfo.InvariantCulture), float.Parse(rect[1], CultureInfo.InvariantCulture));
                 parent.name = (i + 1).ToString();
                 TierParent[i] = parent;
             }

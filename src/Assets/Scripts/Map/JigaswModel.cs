@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -133,8 +134,8 @@ public class JigaswModel : MonoBehaviour
                         icon.texture = Common_Locality.GetJigaswTexture(temp.WinTexture);
                         RectTransform rect = icon.GetComponent<RectTransform>();
                         string[] mapRectStr = temp.MapRect.Split(',');
-                        rect.anchoredPosition = new Vector2(float.Parse(mapRectStr[0]), float.Parse(mapRectStr[1]));
-                        rect.sizeDelta = new Vector2(float.Parse(mapRectStr[2]), float.Parse(mapRectStr[2]));
+                        rect.anchoredPosition = new Vector2(float.Parse(mapRectStr[0], CultureInfo.InvariantCulture), float.Parse(mapRectStr[1], CultureInfo.InvariantCulture));
+                        rect.sizeDelta = new Vector2(float.Parse(mapRectStr[2], CultureInfo.InvariantCulture), float.Parse(mapRectStr[2], CultureInfo.InvariantCulture));
                     }
                 }
                 mSelect.onClick.AddListener(SelectMap);

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using DG.Tweening.Plugins.Options;
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -49,8 +50,8 @@ public class JigsawContinue : EffectWidget
                 icon.texture = Common_Locality.GetJigaswTexture(tem.WinTexture);
                 RectTransform rect = icon.GetComponent<RectTransform>();
                 string[] mapRectStr = tem.MapRect.Split(',');
-                rect.anchoredPosition = new Vector2(float.Parse(mapRectStr[0]), float.Parse(mapRectStr[1]));
-                rect.sizeDelta = new Vector2(float.Parse(mapRectStr[2]), float.Parse(mapRectStr[2]));
+                rect.anchoredPosition = new Vector2(float.Parse(mapRectStr[0], CultureInfo.InvariantCulture), float.Parse(mapRectStr[1], CultureInfo.InvariantCulture));
+                rect.sizeDelta = new Vector2(float.Parse(mapRectStr[2], CultureInfo.InvariantCulture), float.Parse(mapRectStr[2], CultureInfo.InvariantCulture));
             }
         }
         Common.SetString(gameObject, "plan", "@Jigasw_" + mJigaswModelueTemplate.MapIndex);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using DG.Tweening;
 using UnityEngine;
@@ -85,8 +86,8 @@ public class JigsawResult : EffectWidget
 				rawImage.texture = Common_Locality.GetJigaswTexture(jigaswModelueTemplate.WinTexture);
 				RectTransform iconRect = rawImage.GetComponent<RectTransform>();
 				string[] mapRect = jigaswModelueTemplate.MapRect.Split(',');
-				iconRect.anchoredPosition = new Vector2(float.Parse(mapRect[0]), float.Parse(mapRect[1]));
-				iconRect.sizeDelta = new Vector2(float.Parse(mapRect[2]), float.Parse(mapRect[2]));
+				iconRect.anchoredPosition = new Vector2(float.Parse(mapRect[0], CultureInfo.InvariantCulture), float.Parse(mapRect[1], CultureInfo.InvariantCulture));
+				iconRect.sizeDelta = new Vector2(float.Parse(mapRect[2], CultureInfo.InvariantCulture), float.Parse(mapRect[2], CultureInfo.InvariantCulture));
 			}
 			RectTransform rectTransform = UnityEngine.Object.Instantiate(modelTemplate, modelGroup.transform);
 			rectTransform.gameObject.SetActive(true);

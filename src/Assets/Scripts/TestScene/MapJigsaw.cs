@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using DG.Tweening;
@@ -316,9 +317,9 @@ public class MapJigsaw : EffectWidget
         {
             //解析出坐标
             string[] AddPos = posArray[i].Split(',');
-            float AddX = float.Parse(AddPos[0]);
-            float AddY = float.Parse(AddPos[1]);
-            float AddZ = float.Parse(AddPos[2]);
+            float AddX = float.Parse(AddPos[0], CultureInfo.InvariantCulture);
+            float AddY = float.Parse(AddPos[1], CultureInfo.InvariantCulture);
+            float AddZ = float.Parse(AddPos[2], CultureInfo.InvariantCulture);
 
             Vector3 MapPointPos = new Vector3(AddX, AddY, AddZ);
             RectTransform point = Object.Instantiate(mSignPoint);
