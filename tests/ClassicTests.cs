@@ -106,6 +106,16 @@ namespace DrawIn.Tests
         }
 
         [Fact]
+        public void SecondFingerOnTheLevelDrawsAndGradesOnce()
+        {
+            Game.Start();
+            PlayLevel1();
+            Game.Run("press MapBuilder", "press MapBuilder", "wait 1.75", "release MapBuilder", "wait 2.5");
+            Assert.Contains("MapIcon texture=Map_1001_3", Game.Show());
+            Assert.Contains("lb_remark text=\"Perfect!\"", Game.Show());
+        }
+
+        [Fact]
         public void SettingsSwitchSoundsOffersNoAdsAndReturnToLevelOrList()
         {
             Game.Start();

@@ -314,6 +314,9 @@ namespace DrawIn.Tests
             string screen = Game.Show();
             Assert.Contains("star_01 sprite=Star_On", screen);
             Assert.Contains("star_02 sprite=Star_Off", screen);
+
+            Player.PressKey(KeyCode.U);
+            Assert.Equal(2, animated.GetComponent<Animator>().GetInteger("star"));
             Assert.DoesNotContain("error:", Game.Log());
         }
 

@@ -110,6 +110,19 @@ namespace DrawIn.Tests
             Assert.Contains("MapName text=\"Step 1\"", Game.Show());
         }
 
+        [Fact]
+        public void SecondFingerOrSecondSkipEndsTheModuleOnce()
+        {
+            OpenList();
+            Game.Run("tap " + Item + "0/Select", "wait 1", "press MapJigsaw", "press MapJigsaw", "wait 1.75", "release MapJigsaw", "wait 4");
+            Assert.Contains("MapName text=\"Step 2\"", Game.Show());
+            Assert.DoesNotContain("[Sound] play SFX:lose", Game.Log());
+
+            Game.Run("key d", "key d", "wait 1");
+            Assert.Contains("MapName text=\"Step 3\"", Game.Show());
+            Assert.DoesNotContain("error:", Game.Log());
+        }
+
         [Theory]
         [InlineData("")]
         [InlineData("fa-IR")]

@@ -34,16 +34,19 @@ namespace DrawIn.Tests
         public void EndlessRunAddsPointsDoublesAndEndsOnTheResult()
         {
             StartEndless();
-            Game.Run("hold MapEndless 1.8", "wait 2");
+            Game.Run("press MapEndless", "press MapEndless", "wait 1.7333", "release MapEndless", "wait 2");
             Assert.Contains("lb_remark text=\"+3\"", Game.Show());
             Game.Run("wait 2", "hold Map_1002 2.0", "wait 4");
             Assert.Contains("Map_1003", Game.Show());
             Assert.Contains("lb_score text=\"13\"", Game.Show());
-            Game.Run("key L", "wait 1", "hold Map_1004 0.5", "wait 5");
+            Game.Run("key L", "wait 1");
+            Assert.Contains("Map_1003", Game.Show());
+            Assert.DoesNotContain("Map_1004", Game.Show());
+            Game.Run("hold Map_1003 0.5", "wait 5");
             string screen = Game.Show();
             Assert.Contains("GameResultE", screen);
             Assert.Contains("score text=\"13\"", screen);
-            Assert.Contains("level text=\"Level 3\"", screen);
+            Assert.Contains("level text=\"Level 2\"", screen);
             Assert.Contains("highscore text=\"BEST 13\"", screen);
             GameObject result = Player.Find("GameResultE");
             Game.Run("tap btn_retry", "wait 0.1");
@@ -102,7 +105,7 @@ namespace DrawIn.Tests
             string map = "MapEndless";
             if (pass)
             {
-                Game.Run("key L", "wait 1");
+                Game.Run("hold MapEndless 1.8", "wait 4");
                 map = "Map_1002";
             }
             if (continuedBefore)
@@ -122,7 +125,7 @@ namespace DrawIn.Tests
         {
             StartEndless();
             Services.Ads.RewardVideoReady = true;
-            Game.Run("key L", "wait 1", "hold Map_1002 0.5", "wait 2.5");
+            Game.Run("hold MapEndless 1.8", "wait 4", "hold Map_1002 0.5", "wait 2.5");
             Assert.Contains("GameContinue", Game.Show());
             Game.Run("wait 8.5");
             Assert.DoesNotContain("GameResultE", Game.Show());

@@ -109,7 +109,8 @@ public class StarControl : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown("u"))
+#if UNITY_EDITOR
+        if (Input.GetKeyDown("u") && MainAnimator != null)
         {
             starcount++;
             if(starcount == 4) // star_04   bling
@@ -128,5 +129,6 @@ public class StarControl : MonoBehaviour
                 MainAnimator.SetInteger("star", starcount);
             }
         }
+#endif
     }
 }

@@ -176,7 +176,7 @@ public class MapJigsaw : EffectWidget
 	// Update is called once per frame
 	void Update () 
 	{
-        if (Input.GetKeyDown("d"))
+        if (Input.GetKeyDown("d") && mJigsawEndCallback != null)
         {
             RectTransform rect = mMapIcon.GetComponent<RectTransform>();
             mJigsawEndCallback(1, rect, IsShowTipsLine);
@@ -587,6 +587,7 @@ public class MapJigsaw : EffectWidget
 
         this.IsInputDown = true;
         mBtn_Setting.interactable = false;
+        mInputEvent.onPointerDown -= OnTouchScreenBegin;
         mInputEvent.onPointerUp += OnTouchScreenEnd;
         Common.PlaySoundEffect("SFX:extend");
     }

@@ -533,6 +533,7 @@ public class MapBuilder : EffectWidget
         IsInputDown = true;
         mBtn_Setting.interactable = false;
 
+        mInputEvent.onPointerDown -= OnTouchScreenBegin;
         mInputEvent.onPointerUp += OnTouchScreenEnd;
 
         Common.PlaySoundEffect("SFX:extend");

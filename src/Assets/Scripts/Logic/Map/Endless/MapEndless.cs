@@ -173,10 +173,12 @@ public class MapEndless : EffectWidget
 
     void Update()
     {
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.L))
         {
             PopupVictoryResult();
         }
+#endif
 
         if (IsInputDown)
         {
@@ -619,6 +621,7 @@ public class MapEndless : EffectWidget
         IsInputDown = true;
         mBtn_Setting.interactable = false;
 
+        mInputEvent.onPointerDown -= OnTouchScreenBegin;
         mInputEvent.onPointerUp += OnTouchScreenEnd;
 
         Common.PlaySoundEffect("SFX:extend");
