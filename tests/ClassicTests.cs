@@ -116,6 +116,23 @@ namespace DrawIn.Tests
         }
 
         [Fact]
+        public void OnlyTheTopPanelTakesTapsAndAFadedOutOneNone()
+        {
+            Game.Start();
+            PlayLevel1();
+            Game.Run("tap btn_setting", "wait 1");
+            GuidePanel guide = PanelManager.Create<GuidePanel>("GuidePanel", GameObject.Find("Canvas"), r => r.mMapTemplate = MapTemplate.Tem("1001"));
+            Game.Run("wait 1");
+            Assert.False(Player.Find("MapBuilder").GetComponent<CanvasGroup>().blocksRaycasts);
+            Assert.False(Player.Find("SettingPanel").GetComponent<CanvasGroup>().blocksRaycasts);
+            Assert.True(guide.GetComponent<CanvasGroup>().blocksRaycasts);
+
+            guide.FadeOut();
+            Game.Run("wait 0.5");
+            Assert.False(guide.GetComponent<CanvasGroup>().blocksRaycasts);
+        }
+
+        [Fact]
         public void SettingsSwitchSoundsOffersNoAdsAndReturnToLevelOrList()
         {
             Game.Start();

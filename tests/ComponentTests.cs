@@ -210,7 +210,7 @@ namespace DrawIn.Tests
             Rect uv = bg.GetComponent<RawImage>().uvRect;
             Assert.Equal(-5f, uv.x, 3);
             Assert.Equal(80f, uv.width, 3);
-            Assert.Equal(-1f, line.GetComponent<LineRenderer>().material.GetTextureOffset("_MainTex").x, 3);   // ten steps of 0.1 s in a second
+            Assert.Equal(-3f, line.GetComponent<LineRenderer>().material.GetTextureOffset("_MainTex").x, 3);   // ten steps of 0.1 s in a second, at 3 a second
             Assert.Contains("bg texture=stripe", Game.Show());
         }
 
@@ -333,6 +333,22 @@ namespace DrawIn.Tests
             Assert.DoesNotContain("GiftPanel", Game.Show());
             Assert.True(gift == null);
             Assert.DoesNotContain("error:", Game.Log());
+        }
+
+        [Fact]
+        public void PanelBaseTakesItsEventMaskAwayWhenDestroyed()
+        {
+            Player.Reset(NewFolder());
+            GameObject uiRoot = new GameObject("UI Root");
+            for (int i = 0; i < 2; i++)
+            {
+                PBase panel = new GameObject("Panel").AddComponent<PBase>();
+                Player.Frame();
+                Assert.Equal(1, uiRoot.transform.childCount);
+                UnityEngine.Object.Destroy(panel.gameObject);
+                Player.Wait(0.1f);
+            }
+            Assert.Equal(0, uiRoot.transform.childCount);
         }
 
         [Fact]

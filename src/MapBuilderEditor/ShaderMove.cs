@@ -13,6 +13,6 @@ public class ShaderMove : MonoBehaviour {
 	
     void UpdateShaderMove()
     {
-        line.material.SetTextureOffset("_MainTex", line.material.GetTextureOffset("_MainTex") + new Vector2(-Time.deltaTime * VerticalSpeed, 0));
+        line.material.SetTextureOffset("_MainTex", line.material.GetTextureOffset("_MainTex") + new Vector2(-0.1f * VerticalSpeed, 0));
     }
 }

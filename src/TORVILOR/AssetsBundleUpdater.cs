@@ -119,6 +119,7 @@ namespace TORVILOR
             catch (Exception e)
             {
                 Debug.LogError("AssetsBundleUpdater: force replace failed: " + e.Message);
+                throw;
             }
         }
 

@@ -47,13 +47,17 @@ public class PBase : MonoBehaviour
     {
         DOTween.KillAll(false);
         WJSound2D.StopAllEffect();
+        if(mEventMask)
+        {
+            Destroy(mEventMask.gameObject);
+        }
     }
 
     protected void AutoInitEventMask()
     {
         if(mEventMask != null)
         {
-            Destroy(mEventMask);
+            Destroy(mEventMask.gameObject);
         }
         mEventMask = NGUITools.AddChild<UIPanel>(GameObject.Find("UI Root"));
         mEventMask.name = "Event Mask";

@@ -214,7 +214,6 @@ public class PanelManager : MonoBehaviour
             if (i <= (sOpenPanels.Count - 2))
             {
                 sOpenPanels[i].cEffectWidget.SetBlocksRaycasts(false);
-                break;
             }
         }
     }

@@ -115,7 +115,7 @@ public class EffectWidget : MonoBehaviour
 			.SetId(mCanvasGroup)
 			.OnComplete(() =>
 			{
-				SetBlocksRaycasts(true);
+				SetBlocksRaycasts(false);
 				if (callback != null)
 				{
 					callback.Invoke();
